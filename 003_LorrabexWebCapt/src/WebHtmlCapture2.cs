@@ -805,7 +805,7 @@ namespace Lorrabex.WebCapt {
 		/// while the reload interval is not checked.
 		/// </summary>
 		public int mSetNewCaptureParams( WebHtmlCaptureParams cpInCaptParams ) {
-			if( cpInCaptParams.psmPageSizeMode == PageSizeMode.Fixed ) {
+			if( cpInCaptParams.psmPageSizeMode == PageSizeMode.FixedSize ) {
 				if( cpInCaptParams.iPageWidth < 20 || cpInCaptParams.iPageHeight < 20 ) {
 					Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrpare iPageWidth or iPageHeight is error." );
 					return 1;

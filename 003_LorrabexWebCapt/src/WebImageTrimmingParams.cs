@@ -179,7 +179,7 @@ namespace Lorrabex.WebCapt
 			//Imposition Height
 			int nHeight = iTrimmingHeight;
 			if (nHeight < 1) { nHeight = 1; }
-			else if ((y + nHeight) > szImageSize.Height) { nHeight = szImageSize.Width - y; }
+			else if ((y + nHeight) > szImageSize.Height) { nHeight = szImageSize.Height - y; }
 
 			return (new System.Drawing.Rectangle(x, y, nWidth, nHeight));
 

@@ -9,6 +9,13 @@ namespace Lorrabex.WebCapt
     /// </summary>
     internal class WebLoadState
     {
+        /// <summary>mGetIsNavigationCompleted: finished normally.</summary>
+        public const int NAVIGATETION_COMPLETED = 0;
+        /// <summary>mGetIsNavigationCompleted: finished on an error page or failed.</summary>
+        public const int NAVIGATETION_ERROR_HTTPSTATUS = 2;
+        /// <summary>mGetIsNavigationCompleted: events out of order.</summary>
+        public const int NAVIGATETION_ERROR = 4;
+
         #region Private_fields
         /// <summary>
         /// Initialized flag.

@@ -71,6 +71,10 @@ namespace Microsoft.Web.WebView2.WinForms
             get { return dZoomFactor; }
             set
             {
+                if (value <= 0)
+                {
+                    throw new ArgumentException("The zoom factor must be positive.", nameof(value));
+                }
                 dZoomFactor = value;
                 CoreWebView2?.mApplyMetrics(Width, Height, dZoomFactor);
             }
