@@ -37,7 +37,7 @@ namespace HtmlImageOut
 			if (this.components == null) { this.components = new System.ComponentModel.Container(); }
 
 			//Create browser.
-			this.Browser = new Lorrabex.WebCapt.WebBrowserExt.WebBrowserCustom();
+			this.Browser = new Microsoft.Web.WebView2.WinForms.WebView2();
 			this.Browser.Location          = new System.Drawing.Point(806, 84);
 			this.Browser.MinimumSize       = new System.Drawing.Size(20, 20);
 			this.Browser.Name              = "webBrowser1";
@@ -126,7 +126,7 @@ namespace HtmlImageOut
 				this.lbBrowserStatus.Text = this.SMan.mGetBrowserStatusText();
 				// Url is null until the browser has navigated, so the label is cleared instead of
 				// showing a stale address.
-				Uri urlCurrent = this.Browser.Url;
+				Uri urlCurrent = this.Browser.Source;
 				if (urlCurrent != null) { this.lbCurrentUrl.Text = urlCurrent.ToString(); }
 				else { this.lbCurrentUrl.Text = ""; }
 
@@ -166,22 +166,22 @@ namespace HtmlImageOut
 
 			
 			WebHtmlCaptureParams wcptTest = new WebHtmlCaptureParams();
-			wcptTest.psmPageSizeMode = Lorrabex.WebCapt.PageSizeMode.Standard;
+			wcptTest.psmPageSizeMode = Lorrabex.WebCapt.PageSizeMode.FixedSize;
 			wcptTest.iPageWidth = 1024;
 			wcptTest.iPageHeight = 600;
 			wcptTest.fZoomRatio = 1.5f;
-			wcptTest.bHideNavigateErrorScreen = true;
 			wcptTest.iLoadWaitMaxTime = 30000;
 			wcptTest.iPageReloadInterval = 20000;
 			wcptTest.iInitialWaitingTime = 500;
 			wcptTest.iImageCaptureInterval = 1000;
 
 			this.SMan = new Lorrabex.WebCapt.WebImageSaveManager();
-			this.SMan.mPrepare( Lorrabex.WebCapt.SaveMode.File, 
+			this.SMan.mPrepare( Lorrabex.WebCapt.SaveMode.ToFile, 
 								null, 
 								"D:\\html_test.jpg", 
 								5000, 
 								false, 
+								new WebImageTrimmingParams(), 
 								false, 
 								this.Browser, 
 								this.tbUrl.Text, 
@@ -326,7 +326,7 @@ namespace HtmlImageOut
 		#region フィールド/プロパティ
 
 		/// <summary>ブラウザー</summary>
-		private Lorrabex.WebCapt.WebBrowserExt.WebBrowserCustom Browser;
+		private Microsoft.Web.WebView2.WinForms.WebView2 Browser;
 
 		/// <summary>ループ処理用タイマー。</summary>
 		private System.Windows.Forms.Timer timerLoop;

@@ -336,7 +336,7 @@ namespace HtmlImageOut
         public int mSetParam(MediaServerMode msServerMode, string strInServerNetworkIp, int iInServerPort, ext.ExtAuthParameter[] InAuthParams, bool bInBypassAuth)
         {
             bool bWillUseServer = false;
-            if (msServerMode != MediaServerMode.NoMode)
+            if (msServerMode != MediaServerMode.Off)
             {
                 bWillUseServer = true;
             }

@@ -683,7 +683,7 @@ namespace HtmlImageOut
 			this._mSetPreviewOrOperation(false);
 
 
-			SaveMode smSaveMode = SaveMode.SaveAll;
+			SaveMode smSaveMode = SaveMode.ToFile;
 			WebHtmlCaptureParams CaptParams = null;
 			string strSavePath = "", strUrl = "";
 			int iImageSaveInterval = 0;
@@ -787,7 +787,7 @@ namespace HtmlImageOut
 			if(this.SMan == null)
 				{ return 0; }
 
-			SaveMode smSaveMode = SaveMode.SaveAll;
+			SaveMode smSaveMode = SaveMode.ToFile;
 			WebHtmlCaptureParams CaptParams = null;
 			string strSavePath = "", strUrl = "";
 			int iImageSaveInterval = 0;
@@ -873,17 +873,17 @@ namespace HtmlImageOut
 				return 1;
 			}
 
-			SaveMode smSaveMode = SaveMode.SaveAll;
+			SaveMode smSaveMode = SaveMode.ToFile;
 			if(bTSPIsSendToServer == true)
 			{
-				smSaveMode = SaveMode.SendToServerOnly;
+				smSaveMode = SaveMode.ToExtClient;
 				// In server mode the folder path is not used, and this fixed name is passed in its
 				// place.
 				strTSPSavePath = "Image.nadri";
 			}
 			else
 			{
-				smSaveMode = SaveMode.SaveAll;
+				smSaveMode = SaveMode.ToFile;
 
 				if(strTSPSavePath == "")
 				{
@@ -895,11 +895,11 @@ namespace HtmlImageOut
 			WebHtmlCaptureParams CaptParams = new WebHtmlCaptureParams();
 			if(bTSPPageAutoSize == false)
 			{
-				CaptParams.psmPageSizeMode = PageSizeMode.Designate;
+				CaptParams.psmPageSizeMode = PageSizeMode.FixedSize;
 			}
 			else
 			{
-				CaptParams.psmPageSizeMode = PageSizeMode.AutoExtend;
+				CaptParams.psmPageSizeMode = PageSizeMode.AutoSizeExtend;
 			}
 			CaptParams.iPageWidth = iTSPPageWidth;
 			CaptParams.iPageHeight = iTSPPageHeight;

@@ -1,4 +1,4 @@
-using Lorrabex.Utility.MiscTool;
+using Microsoft.Web.WebView2.WinForms;
 using System;
 using System.Windows.Forms;
 
@@ -32,7 +32,7 @@ namespace HtmlImageOut
         private Timer timerLoop;
         private Timer timerSettingSaveTimer;
 
-        private Lorrabex.WebCapt.WebBrowserExt.WebBrowserCustom Browser = null;
+        private WebView2 Browser = null;
         private WebImageSaveManager SMan;
         private bool bUrlTextBoxLastKeyEnter;
         private SettingManager SettingMan;
@@ -71,7 +71,7 @@ namespace HtmlImageOut
             this.bUrlTextBoxLastKeyEnter = false;
 
             //ブラウザー画面
-            Browser = new Lorrabex.WebCapt.WebBrowserExt.WebBrowserCustom();
+            Browser = new WebView2();
             // The browser stays hidden and its size is only a placeholder; the captured page size
             // comes from the capture parameters.
             Browser.Location = new System.Drawing.Point(200, 200);
@@ -167,7 +167,7 @@ namespace HtmlImageOut
             // B.レジストリがないか、アプリの設定と不一致なら、アプリの設定に合わせる。（合わなく出来ない時はログ出力)
             // C.アプリが「自動」の場合は、レジストリの一致値か、無い場合はIE11を採用する。
             //--------------------
-            BrowserVersion bvSettingVersion = SettingMan.mGetCommonSettingsHdr().mGetBrowlerVersion();
+            BrowserVersion bvSettingVersion = BrowserVersion.Default;
 
             //A.レジストリの値を取得
             WebBrowserEmuVersionSet.IEVersion ievRegistVersion = WebBrowserEmuVersionSet.IEVersion.Unknown;
@@ -182,7 +182,7 @@ namespace HtmlImageOut
             WebBrowserEmuVersionSet.IEVersion ievTargetVersion = ievRegistVersion;
             // In Auto mode the target is the installed IE major version, or IE11 when that version
             // cannot be determined.
-            if (bvSettingVersion == BrowserVersion.Auto)
+            if (bvSettingVersion == BrowserVersion.Default)
             {
                 //アプリが「自動」の場合は、レジストリの一致値か、無い場合はIE11を採用する。
                 WebBrowserEmuVersionSet.IEVersion ievCurrentIEMajorVersion = WebBrowserEmuVersionSet.IEVersion.Unknown;
@@ -274,7 +274,7 @@ namespace HtmlImageOut
 
                 Uri uCurrentUri = null;
                 // Url is null before the first navigation, so the label is then cleared.
-                uCurrentUri = this.Browser.Url;
+                uCurrentUri = this.Browser.Source;
                 if (null != uCurrentUri) { this.lbCurrentUrl.Text = uCurrentUri.ToString(); } else { this.lbCurrentUrl.Text = ""; }
                 SMan.mControlLoop();
 
@@ -312,7 +312,7 @@ namespace HtmlImageOut
             SMan = new WebImageSaveManager();
             // The interval from settings is in seconds and is passed in milliseconds, for example
             // 5 becomes 5000.
-            SMan.mPrepare(SaveMode.Path, null, strSavePath, iInt * 1000, bVal, bHashFile, this.Browser, strNewUrl, true, wcpParams, this.LogMan, null, null);
+            SMan.mPrepare(SaveMode.ToFile, null, strSavePath, iInt * 1000, bVal, new WebImageTrimmingParams(), bHashFile, this.Browser, strNewUrl, true, wcpParams, this.LogMan, null, null);
 
             //設定値のキャプチャーインスタンスの後始末
             wcpParams.Dispose();
@@ -357,7 +357,7 @@ namespace HtmlImageOut
             _mCreateCaptParams(ref wcpParams, ref strSavePath, ref strNewUrl, ref iInt, ref bVal, ref bHashFile);
 
             // Uses the same seconds-to-milliseconds conversion as _mNewCapture.
-            SMan.mSetNewParams(SaveMode.Path, strSavePath, iInt * 1000, bVal, wcpParams);
+            SMan.mSetNewParams(SaveMode.ToFile, strSavePath, iInt * 1000, bVal, new WebImageTrimmingParams(), wcpParams);
 
             //ローカル設定値のキャプチャーインスタンスの後始末
             wcpParams.Dispose();
@@ -410,14 +410,13 @@ namespace HtmlImageOut
 
             //キャプチャー設定作成
             WebHtmlCaptureParams wcpRetParams = new WebHtmlCaptureParams();
-            if (bAutoSize) { wcpRetParams.psmPageSizeMode = PageSizeMode.Auto; }
-            else { wcpRetParams.psmPageSizeMode = PageSizeMode.Assigned; }
+            if (bAutoSize) { wcpRetParams.psmPageSizeMode = PageSizeMode.AutoSizeExtend; }
+            else { wcpRetParams.psmPageSizeMode = PageSizeMode.FixedSize; }
             wcpRetParams.iPageWidth = iMaxPageWidth;
             wcpRetParams.iPageHeight = iMaxPageHeight;
             // The percent value becomes a ratio, for example 150 gives 1.5F. The zoom control's
             // range of 50 to 200 gives 0.5 to 2.0.
             wcpRetParams.fZoomRatio = (float)(iZoomRatioPercent) / 100.0F;
-            wcpRetParams.bHideNavigateErrorScreen = bHideNavigateErrorScreen;
             wcpRetParams.iLoadWaitMaxTime = iLOAD_WAIT_MAX_TIME; //Const
             // -1 marks page reload as off. Otherwise seconds become milliseconds, for example 30
             // gives 30000.
@@ -450,7 +449,7 @@ namespace HtmlImageOut
                 this.lbCaptureStatus.ForeColor = System.Drawing.Color.Black;
                 this.lbCaptureStatus.BackColor = System.Drawing.Color.LightPink;
             }
-            else if (this.SMan.mGetImageSaveState() == ImageSaveState.Create)
+            else if (this.SMan.mGetImageSaveState() == 0)
             {
                 this.lbCaptureStatus.Text = "キャプチャー作動中";
                 this.lbCaptureStatus.ForeColor = System.Drawing.Color.Black;
