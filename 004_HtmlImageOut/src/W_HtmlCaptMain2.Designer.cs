@@ -335,12 +335,13 @@ namespace HtmlImageOut
 
             //非同期処理に入る一つ目のポイント
             bAsyncOperation_InOperation_FormLoaded = true;
-            this.Enabled = false;
+            // 子コントロールを無効化する (Mono では表示前のフォーム自体を無効化すると入力を受け付けなくなるため)
+            foreach (Control ctl in this.Controls) { ctl.Enabled = false; }
             for (int i = 0; i < CControl.Length; i++)
             {
                 await CControl[i].mPrepareAsync();
             }
-            this.Enabled = true;
+            foreach (Control ctl in this.Controls) { ctl.Enabled = true; }
             bAsyncOperation_InOperation_FormLoaded = false;
 
             //非同期処理を抜ける一つ目のポイント

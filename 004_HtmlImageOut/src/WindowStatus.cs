@@ -47,8 +47,8 @@ namespace HtmlImageOut
             fwsWindowState = FormWindowState.Normal;
             iLeft = 100;
             iTop = 100;
-            iWidth = 950;
-            iHeight = 774;
+            iWidth = 1200;
+            iHeight = 930;
         }
 
         //'--- 等値か確認

@@ -101,7 +101,7 @@ namespace Microsoft.Web.WebView2.Core
         /// </summary>
         public async Task<string> CreatePageAsync()
         {
-            JObject joResult = await dtcBrowser.SendAsync("Target.createTarget", new JObject { ["url"] = "about:blank" }).ConfigureAwait(false);
+            JObject joResult = await dtcBrowser.SendAsync("Target.createTarget", new JObject { ["url"] = "about:blank", ["newWindow"] = true }).ConfigureAwait(false);
             return (string)joResult["targetId"];
         }
 
