@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -67,6 +68,55 @@ namespace HtmlImageOut.Tests
                 Assert.True(DateTime.Now < dtEnd, "timed out waiting for " + what);
                 await Task.Delay(100);
             }
+        }
+
+        /// <summary>
+        /// Hands each modal dialog that opens from now on to answer (on the UI thread) until it returns true
+        /// </summary>
+        public static System.Windows.Forms.Timer Answer(Func<Form, bool> answer)
+        {
+            System.Collections.Generic.HashSet<Form> seen = new System.Collections.Generic.HashSet<Form>(Application.OpenForms.Cast<Form>());
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    // marked before answering, so a dialog that answer opens is answered in a nested tick
+                    if (f.Visible && seen.Add(f) && !answer(f))
+                    {
+                        seen.Remove(f);
+                    }
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        /// <summary>
+        /// Every text a form shows: its title, its controls' texts and its own string fields (a
+        /// message box draws its message itself)
+        /// </summary>
+        public static string AllText(Form form)
+        {
+            System.Collections.Generic.IEnumerable<string> texts = form.Controls.Cast<Control>().Select(c => c.Text)
+                .Concat(form.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(form)));
+            return form.Text + " " + string.Join(" ", texts);
+        }
+
+        /// <summary>
+        /// A private field of an object
+        /// </summary>
+        public static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+        }
+
+        /// <summary>
+        /// Calls a private method of an object
+        /// </summary>
+        public static object Call(object target, string name, params object[] args)
+        {
+            return target.GetType().GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).Invoke(target, args);
         }
 
         /// <summary>
