@@ -1,8 +1,9 @@
 using System;
 using System.Drawing;
-using System.Security.Cryptography;
+using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using Lorrabex.Tools;
 
 namespace HtmlImageOut
 {
@@ -29,11 +30,7 @@ namespace HtmlImageOut
         public int mGetNewUser(string strRealm, ref string strOutUserName, ref string strOutHash)
         {
             strOutUserName = tbUserName.Text;
-            using (MD5 md5 = MD5.Create())
-            {
-                byte[] bytHash = md5.ComputeHash(Encoding.UTF8.GetBytes(tbUserName.Text + ":" + strRealm + ":" + tbPassword.Text));
-                strOutHash = BitConverter.ToString(bytHash).Replace("-", "").ToLowerInvariant();
-            }
+            strOutHash = FileHelper.mGetStreamHashMD5HexString(new MemoryStream(Encoding.UTF8.GetBytes(tbUserName.Text + ":" + strRealm + ":" + tbPassword.Text)));
             return 0;
         }
 
