@@ -72,7 +72,6 @@ namespace HtmlImageOut.Tests
                 form.Show();
                 try
                 {
-                    CaptureWindowsControl2[] tabs = UiThread.Field<CaptureWindowsControl2[]>(form, "CControl");
                     await UiThread.WaitFor(() => UiThread.Field<bool>(form, "bAsyncOperation_InOperation_FormLoaded") == false && UiThread.Field<System.Windows.Forms.Timer>(form, "timerLoop").Enabled, "the window to load");
                     await work(form);
                 }

@@ -59,11 +59,10 @@ namespace Microsoft.Web.WebView2.WinForms
             }
         }
 
-        /// <summary>The page shown; setting it navigates</summary>
+        /// <summary>The page shown</summary>
         public Uri Source
         {
             get { return uriSource; }
-            set { CoreWebView2?.Navigate(value.AbsoluteUri); }
         }
 
         public double ZoomFactor
