@@ -205,6 +205,11 @@ namespace HtmlImageOut.Tests
                 ((Button)Tab1(form, "btStop")).PerformClick();
                 Assert.Equal("ページ操作可能（キャプチャー停止中）", status.Text);
 
+                form.Size = new Size(form.Width + 40, form.Height - 30);
+                Control page = Tab1(form, "pbxPreview").Parent;
+                foreach (string name in new[] { "pbxPreview", "lbCurrentUrl", "btSetUrlFromCurrentUrl" })
+                    Assert.True(page.ClientRectangle.Contains(Tab1(form, name).Bounds), name + " " + Tab1(form, name).Bounds + " in " + page.ClientRectangle);
+
                 Tab1(form, "tbUrl").Text = "";
                 using (UiThread.Answer(f => { f.DialogResult = DialogResult.OK; return true; }))
                 {

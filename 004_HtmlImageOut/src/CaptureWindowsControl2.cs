@@ -1173,31 +1173,31 @@ namespace HtmlImageOut
 			this.timerLoop.Enabled = true;
 		}
 		/// <summary>
-		/// Widths and heights are derived from the parent's size with fixed design margins, and
-		/// then scaled again. The web view only follows the preview size while capture is stopped,
-		/// so a running capture keeps its page size.
+		/// Widths and heights are derived from the parent's size, less the fixed design margins
+		/// scaled like the other layout numbers. The web view only follows the preview size while
+		/// capture is stopped, so a running capture keeps its page size.
 		/// </summary>
 		private void LayoutRequired(object sender, LayoutEventArgs e)
 		{
-			this.pbxPreview.Size = this._mScaledSize(
-				this.ParentControl.Width - 259,
-				this.ParentControl.Height - (90 + 70)
+			this.pbxPreview.Size = new Size(
+				this.ParentControl.Width - this._mScaledSize(259, 0).Width,
+				this.ParentControl.Height - this._mScaledSize(0, 90 + 70).Height
 			);
 			this.pnViewWrapper.Size = this.pbxPreview.Size;
 			if(this.coState == CaptureOpState.Stopped)
 				{ this.View.Size = this.pbxPreview.Size; }
 
-			this.lbCurrentUrl.Size = this._mScaledSize(
-				this.ParentControl.Width - 19,
+			this.lbCurrentUrl.Size = new Size(
+				this.ParentControl.Width - this._mScaledSize(19, 0).Width,
 				this.lbCurrentUrl.Height
 			);
-			this.lbCurrentUrl.Location = this._mScaledPoint(
-				this.lbCurrentUrl.Location.X,
-				this.ParentControl.Height - 58
+			this.lbCurrentUrl.Location = new Point(
+				this._mScaledPoint(8, 0).X,
+				this.ParentControl.Height - this._mScaledPoint(0, 58).Y
 			);
-			this.btSetUrlFromCurrentUrl.Location = this._mScaledPoint(
-				this.btSetUrlFromCurrentUrl.Location.X,
-				this.ParentControl.Height - 32
+			this.btSetUrlFromCurrentUrl.Location = new Point(
+				this._mScaledPoint(8, 0).X,
+				this.ParentControl.Height - this._mScaledPoint(0, 32).Y
 			);
 		}
 		/// <summary>
