@@ -169,7 +169,8 @@ namespace HtmlImageOut.Tests
 
             using (new WebSslCertificateValidationOk())
             {
-                Assert.True(ServicePointManager.ServerCertificateValidationCallback(null, null, null, System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors));
+                Assert.False(ServicePointManager.ServerCertificateValidationCallback(null, null, null, System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors));
+                Assert.True(ServicePointManager.ServerCertificateValidationCallback(null, null, null, System.Net.Security.SslPolicyErrors.None));
             }
             Assert.Null(ServicePointManager.ServerCertificateValidationCallback);
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Text;
 using Lorrabex.RtImageFile;
@@ -38,6 +39,18 @@ namespace HtmlImageOut.Tests
                     Assert.Equal(bmp.GetPixel(7, 3).ToArgb(), decoded.GetPixel(7, 3).ToArgb());
                 }
             }
+        }
+
+        [Fact]
+        public void HashMismatchKeepsItsMessageAndCauseAcrossSerialization()
+        {
+            MemoryStream ms = new MemoryStream();
+            BinaryFormatter bf = new BinaryFormatter();
+            bf.Serialize(ms, new HashValueMismatchException("hash differs", new IOException("cause")));
+            ms.Position = 0;
+            HashValueMismatchException back = (HashValueMismatchException)bf.Deserialize(ms);
+            Assert.Equal("hash differs", back.Message);
+            Assert.Equal("cause", back.InnerException.Message);
         }
     }
 }

@@ -238,6 +238,12 @@ namespace HtmlImageOut.Tests
                     Assert.Equal(0, capture.mPrpare(view, null, deadUrl, true, Params(PageSizeMode.FixedSize, 100, 80, 1.0f)));
                     capture.mStartCapture();
                     await Drive(capture.mControlLoopAsync, () => capture.mGetExecuteResult() == WebHtmlCaptureExecuteResult.NavigateError, "a navigate error");
+
+                    // no handler for the mode change is subscribed here
+                    capture.mSetPageOperationMode(true);
+                    await Drive(capture.mControlLoopAsync, () => capture.mGetExecuteResult() == WebHtmlCaptureExecuteResult.Paused, "paused without a handler");
+                    capture.mSetPageOperationMode(false);
+                    await Drive(capture.mControlLoopAsync, () => capture.mGetExecuteResult() != WebHtmlCaptureExecuteResult.Paused, "resumed without a handler");
                 }
             });
 

@@ -6,7 +6,8 @@ using System.Security.Cryptography.X509Certificates;
 namespace Lorrabex.Tools
 {
     /// <summary>
-    /// Class to accept any ssl certificate on a 'using' scope
+    /// Class to set the ssl certificate validation callback on a 'using' scope; it accepts a
+    /// certificate only when the standard validation found no policy error
     /// </summary>
     public class WebSslCertificateValidationOk : IDisposable
     {
@@ -39,11 +40,11 @@ namespace Lorrabex.Tools
         }
 
         /// <summary>
-        /// Private method to always return true
+        /// Private method to return true only for a certificate without policy errors
         /// </summary>
         private bool _OnRemoteCertificateValidationCallBack(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
-            return true;
+            return sslPolicyErrors == SslPolicyErrors.None;
         }
     }
 }

@@ -18,6 +18,6 @@ namespace Lorrabex.RtImageFile
 
         protected HashValueMismatchException(
           SerializationInfo info,
-          StreamingContext context) { }
+          StreamingContext context) : base(info, context) { }
     }
 }

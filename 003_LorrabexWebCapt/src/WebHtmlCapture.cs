@@ -546,8 +546,8 @@ namespace Lorrabex.WebCapt
                 // Next state
                 _mChangeExecuteState(ExecuteState.Refresh);
             }
-            // Wait time out ?
-            else if (this.swWaitTimer.mGetTime() > this.iLoadWaitMaxTime)
+            // Wait time out ? (0 = infinite)
+            else if (this.iLoadWaitMaxTime > 0 && this.swWaitTimer.mGetTime() > this.iLoadWaitMaxTime)
             {
                 // Log
                 this._mAddLog(LogingSpace.Information, "ページの読み込みに時間がかかっています (" + this.strHtmlFilePath + ")");
@@ -593,6 +593,7 @@ namespace Lorrabex.WebCapt
 
                 // Next state
                 _mChangeExecuteState(ExecuteState.Error);
+                return 0;
             }
 
             // Log
@@ -638,8 +639,8 @@ namespace Lorrabex.WebCapt
                 // Next State
                 this._mChangeExecuteState(ExecuteState.PageSet);
             }
-            // Wait is time out ?
-            else if (this.swWaitTimer.mGetTime() > this.iLoadWaitMaxTime)
+            // Wait is time out ? (0 = infinite)
+            else if (this.iLoadWaitMaxTime > 0 && this.swWaitTimer.mGetTime() > this.iLoadWaitMaxTime)
             {
                 // Log
                 this._mAddLog(LogingSpace.Information, "ページのリフレッシュに時間がかかっています (" + this.strHtmlFilePath + ")");
@@ -751,8 +752,10 @@ namespace Lorrabex.WebCapt
                     // The document size is scaled by the zoom ratio and rounded, then clamped. For
                     // example, a 980x2400 body at zoom 1.5 gives 1470x3600, which is clamped to
                     // 1470x3200.
-                    iPageResizeWidth = (int)(this.Browser.Document.Body.ScrollRectangle.Width * this.fZoomRatio + 0.5F);
-                    iPageResizeHeight = (int)(this.Browser.Document.Body.ScrollRectangle.Height * this.fZoomRatio + 0.5F);
+                    // A ratio of -1 (ignore) leaves the zoom unset, so the size is taken at 100%.
+                    float fSizeRatio = (this.fZoomRatio > 0) ? this.fZoomRatio : 1.0F;
+                    iPageResizeWidth = (int)(this.Browser.Document.Body.ScrollRectangle.Width * fSizeRatio + 0.5F);
+                    iPageResizeHeight = (int)(this.Browser.Document.Body.ScrollRectangle.Height * fSizeRatio + 0.5F);
                 }
                 catch (Exception e)
                 {
@@ -983,8 +986,9 @@ namespace Lorrabex.WebCapt
                     
                     try
                     {
-                        iScrollWidth    = (int)(Browser.Document.Body.ScrollRectangle.Width * this.fZoomRatio + 0.5F);
-                        iScrollHeight   = (int)(Browser.Document.Body.ScrollRectangle.Height * this.fZoomRatio + 0.5F);
+                        float fSizeRatio = (this.fZoomRatio > 0) ? this.fZoomRatio : 1.0F;
+                        iScrollWidth    = (int)(Browser.Document.Body.ScrollRectangle.Width * fSizeRatio + 0.5F);
+                        iScrollHeight   = (int)(Browser.Document.Body.ScrollRectangle.Height * fSizeRatio + 0.5F);
                     }
                     catch (Exception e)
                     {
@@ -1203,7 +1207,7 @@ namespace Lorrabex.WebCapt
             }
 
             // Event invoke
-            this.eOperationModeChanged(true);
+            this.eOperationModeChanged?.Invoke(true);
 
             // Next state
             _mChangeExecuteState(ExecuteState.PageOperationMode);
@@ -1222,7 +1226,7 @@ namespace Lorrabex.WebCapt
             if (this.bPageOperationRequired == false)
             {
                 // Event invoke
-                this.eOperationModeChanged(false);
+                this.eOperationModeChanged?.Invoke(false);
 
                 // Wait timer restart
                 this.swWaitTimer.mStart();

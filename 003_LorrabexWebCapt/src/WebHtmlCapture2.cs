@@ -138,6 +138,11 @@ namespace Lorrabex.WebCapt {
                     }
                 }
 
+                mrBitmapLock.mGetPermission();
+                if( bmpCaptureImage != null ) { bmpCaptureImage.Dispose(); bmpCaptureImage = null; }
+                if( bmpTempImage != null ) { bmpTempImage.Dispose(); bmpTempImage = null; }
+                mrBitmapLock.mReturnPermission();
+
                 Log = null;
             }
 		}
@@ -308,6 +313,7 @@ namespace Lorrabex.WebCapt {
 				_mAddLog( LogingSpace.Error, "ページリフレッシュエラー (" + strHtmlFilePath + ")" );
 				swWaitTimer.mStart();
 				_mChangeExecuteState( ExecuteState.Error );
+				return 0;
 			}
 
 			_mAddLog( LogingSpace.Trace, "ページ読み込み完了 (" + strHtmlFilePath + ")" );
@@ -654,7 +660,7 @@ namespace Lorrabex.WebCapt {
 			}
 
 
-			eOperationModeChanged( true );
+			eOperationModeChanged?.Invoke( true );
 
 
 			_mChangeExecuteState( ExecuteState.PageOperationMode );
@@ -668,7 +674,7 @@ namespace Lorrabex.WebCapt {
 		/// </summary>
 		private int _mExe_PageOperationMode( float fZoomRatio ) {
 			if( !bPageOperationRequired ) {
-				eOperationModeChanged( false );
+				eOperationModeChanged?.Invoke( false );
 
 				swWaitTimer.mStart();
 				_mChangeExecuteState( ExecuteState.LoadWaiting2 );

@@ -757,6 +757,8 @@ namespace Lorrabex.WebCapt
                 bmpCapImage = null;
                 if (iResult != 0)
                 {
+                    // The copy may have released bmpSavingImage, which the preview shares.
+                    bmpPreviewImageHdr = bmpSavingImage;
                     _mAddLog(LogingSpace.s_fail, "画像保存失敗 (" + strSavingImageFilePath + " : 画像データアンロック失敗)");
                     Debug.mWriteComment(Debug.enSpace.s_process, "WebImageSaveManager._mCreateCaptureImage " + "bmpCapImage is not prepared.");
                     return 2;
@@ -968,7 +970,8 @@ namespace Lorrabex.WebCapt
                 // 初期化済チェック
                 if (Capture != null)
                 {
-                    // Preparation is accepted only once per instance; any later call is rejected.
+                    // A successful preparation is accepted only once per instance; any later call
+                    // is rejected.
                     Debug.mWriteComment(Debug.enSpace.s_process, "WebImageSaveManager.mPrepare " + "The Capture is already prepared.");
                     return 1;
                 }
@@ -1000,6 +1003,8 @@ namespace Lorrabex.WebCapt
                 if (Capture.mPrpare(InView, InLog, strInHtmlFilePath, bInTryHideScrollBar, cpInCaptParams) != 0)
                 {
                     Debug.mWriteComment(Debug.enSpace.s_process, "WebImageSaveManager.mPrepare " + "The Capture is not prepared.");
+                    Capture.Dispose();
+                    Capture = null;
                     return 1;
                 }
 

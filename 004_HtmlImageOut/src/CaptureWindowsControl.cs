@@ -777,6 +777,7 @@ namespace HtmlImageOut
                 SMan = null;
             }
 
+            this._mSetPreviewOrOperation(false);
             pbxPreview.Refresh();
             coState = CaptureOpState.Stopped;
             return 0;
@@ -1210,8 +1211,9 @@ namespace HtmlImageOut
         private void LayoutRequired(object sender, LayoutEventArgs e)
         {
             // The preview fills what is left after the fixed left column and the bottom rows. At
-            // factor 1, a 900 x 600 parent gives a 641 x 440 preview.
-            pbxPreview.Size = _mScaledSize(ParentControl.Width-259, ParentControl.Height-160);
+            // factor 1, a 900 x 600 parent gives a 641 x 440 preview. The parent's size and the
+            // controls' current X and height are pixels already, so only the margins are scaled.
+            pbxPreview.Size = new System.Drawing.Size(ParentControl.Width - _mScaledSize(259, 0).Width, ParentControl.Height - _mScaledSize(0, 160).Height);
 
             // The browser is resized only while shown. _mSetPreviewOrOperation copies the preview
             // size again when it switches to operation mode.
@@ -1220,11 +1222,11 @@ namespace HtmlImageOut
                 Browser.Size = pbxPreview.Size;
             }
 
-            lbCurrentUrl.Size = _mScaledSize(ParentControl.Width-19, lbCurrentUrl.Height);
+            lbCurrentUrl.Size = new System.Drawing.Size(ParentControl.Width - _mScaledSize(19, 0).Width, lbCurrentUrl.Height);
             // The two bottom labels are anchored 58 and 32 units above the parent's bottom edge.
-            lbCurrentUrl.Location = _mScaledPoint(lbCurrentUrl.Location.X, ParentControl.Height-58);
-            lbBrowserStatus.Size = _mScaledSize(ParentControl.Width-19, lbBrowserStatus.Height);
-            lbBrowserStatus.Location = _mScaledPoint(lbBrowserStatus.Location.X, ParentControl.Height-32);
+            lbCurrentUrl.Location = new System.Drawing.Point(lbCurrentUrl.Location.X, ParentControl.Height - _mScaledPoint(0, 58).Y);
+            lbBrowserStatus.Size = new System.Drawing.Size(ParentControl.Width - _mScaledSize(19, 0).Width, lbBrowserStatus.Height);
+            lbBrowserStatus.Location = new System.Drawing.Point(lbBrowserStatus.Location.X, ParentControl.Height - _mScaledPoint(0, 32).Y);
         }
 
         private void TbUrl_KeyDown(object sender, KeyEventArgs e)

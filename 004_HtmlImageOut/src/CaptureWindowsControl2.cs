@@ -724,8 +724,8 @@ namespace HtmlImageOut
 			CaptParams = null;
 
 
-			if(this.coState == CaptureOpState.Started ||
-				bForceStart == true)
+			if(bForceStart == true ||
+				(this.coState == CaptureOpState.Started && bForcePreview == false))
 			{
 				this._mStartCapture();
 			}
@@ -748,6 +748,7 @@ namespace HtmlImageOut
 				this.SMan.Dispose();
 				this.SMan = null;
 			}
+			this._mSetPreviewOrOperation(false);
 			this.pbxPreview.Refresh();
 			this.coState = CaptureOpState.Stopped;
 			return 0;
@@ -1373,7 +1374,8 @@ namespace HtmlImageOut
 		}
 		private void BtSetUrlFromCurrentUrl_Click(object sender, System.EventArgs e)
 		{
-			if(MessageBox.Show("現在のページをキャプチャーURLに指定します。", "確認", MessageBoxButtons.OKCancel) == DialogResult.OK)
+			// The label shows the page only while a manager holds one; before that it shows its caption.
+			if(this.SMan != null && MessageBox.Show("現在のページをキャプチャーURLに指定します。", "確認", MessageBoxButtons.OKCancel) == DialogResult.OK)
 			{
 				this.tbUrl.Text = this.lbCurrentUrl.Text;
 				this.SParam.mSetUrl(this.tbUrl.Text);

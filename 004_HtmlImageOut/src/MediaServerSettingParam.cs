@@ -212,12 +212,12 @@ namespace HtmlImageOut
             // A count of 0 stores empty arrays, not null. mComfirmEqual treats empty and null as
             // different, so settings that were reset and settings that were set to zero users do
             // not compare equal.
-            ServerAuthUserName = new String[iInAuthNum];
+            ServerAuthUserName = new String[Math.Max(0, iInAuthNum)];
             for (int i = 0; i < iInAuthNum; i++)
             {
                 ServerAuthUserName[i] = InServerAuthUserName[i];
             }
-            ServerAuthHash = new String[iInAuthNum];
+            ServerAuthHash = new String[Math.Max(0, iInAuthNum)];
             for (int i = 0; i < iInAuthNum; i++)
             {
                 ServerAuthHash[i] = InServerAuthHash[i];
@@ -290,10 +290,9 @@ namespace HtmlImageOut
                 version = XMLRead.mGetXMLAttValue(InElem, XmlId.VersionID, version);
                 if (version == XmlId.Version_01)
                 {
-                    // The old values are cleared only after the version has matched. With a
-                    // missing or different version the exception leaves the current values
-                    // untouched.
-                    mInitialize();
+                    // The old values are cleared only after the version and the user count have
+                    // been checked. With a missing or different version, or a count out of range,
+                    // the exception leaves the current values untouched.
                     int iNumEntries = 0;
                     // A missing user_count attribute keeps the default of 0, so the file loads
                     // with no users. Counts outside 0..100 abort the load with an exception.
@@ -303,6 +302,7 @@ namespace HtmlImageOut
                         Debug.mWriteComment(Debug.enSpace.Warning, "MediaServerSettingParam.mGetXmlElement user_count error.");
                         throw (new System.InvalidOperationException("user_count : 値が大きすぎるか小さすぎます"));
                     }
+                    mInitialize();
 
                     ServerAuthUserName = new String[iNumEntries];
                     ServerAuthHash = new String[iNumEntries];

@@ -250,6 +250,7 @@ namespace HtmlImageOut
                     Debug.mWriteComment(Debug.enSpace.PROGSPACE, "SettingManager.mPrepare _mSaveToSettingFile error.");
                     return (1);
                 }
+                PreviousSetting.mCopy(CurrentSettings);
 
                 if (bVersionErrorFlag == true)
                 {
@@ -257,6 +258,7 @@ namespace HtmlImageOut
                 }
                 return (2);
             }
+            PreviousSetting.mCopy(CurrentSettings);
             return (0);
 
         }
@@ -297,8 +299,7 @@ namespace HtmlImageOut
         {
             bool bIsSaved = false;
 
-            // PreviousSetting is never loaded from the file, so after a load the first comparison
-            // can report a change and save even if nothing was edited.
+            // PreviousSetting holds what the file holds since mPrepare, so only an edit saves.
             if (CurrentSettings.mComfirmEqual(PreviousSetting) == false)
             {
                 if (_mSaveToSettingFile() != 0)

@@ -683,6 +683,7 @@ namespace HtmlImageOut
                 this._mSetToControl();
                 this._mSetControlCondition();
             }
+            frmSettings.Dispose();
         }
 
 

@@ -516,6 +516,7 @@ namespace HtmlImageOut
                 _mSetToControl();
                 _mSetControlCondition();
             }
+            hoSetForm.Dispose();
         }
 
         private void MiHelp_Click(object sender, EventArgs e)

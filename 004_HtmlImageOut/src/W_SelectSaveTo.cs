@@ -123,7 +123,7 @@ namespace HtmlImageOut
             if( strDetExtension == ".nadri" ){
                 saveFileDialog1.FilterIndex = 1;
             }else{
-                saveFileDialog1.FilterIndex = 1;
+                saveFileDialog1.FilterIndex = 2;
             }
 
             saveFileDialog1.FileName = strCurFileName;

@@ -6,6 +6,7 @@ namespace Lorrabex.Tools.COMTools
     public class COMAutoInitialize : System.IDisposable
     {
         uint uiResult;
+        bool bUninitialized = false;
 
         /// <summary>
         /// COMAutoInitialize constructor.
@@ -62,11 +63,13 @@ namespace Lorrabex.Tools.COMTools
 
         protected void Dispose(bool bDisposing)
         {
-            // Release only when this instance's own call returned S_OK, so a thread set up
-            // elsewhere is not torn down here.
-            if (uiResult == BaseWrapper.Win32HResult.S_OK)
+            // Every successful call (S_OK, or S_FALSE when the thread was already set up) is
+            // balanced once, on Dispose only: the finalizer runs on another thread, which this
+            // instance never set up. A failed call (negative code) is not balanced.
+            if (bDisposing && !bUninitialized && (int)uiResult >= 0)
             {
                 BaseWrapper.COMToolsWr.mCoUninitialize();
+                bUninitialized = true;
             }
             else
             {
