@@ -235,7 +235,7 @@ namespace HtmlImageOut.Tests
             {
                 using (WebHtmlCapture2 capture = new WebHtmlCapture2())
                 {
-                    Assert.Equal(0, capture.mPrpare(view, null, deadUrl, true, Params(PageSizeMode.FixedSize, 100, 80, 1.0f)));
+                    Assert.Equal(0, capture.mPrepare(view, null, deadUrl, true, Params(PageSizeMode.FixedSize, 100, 80, 1.0f)));
                     capture.mStartCapture();
                     await Drive(capture.mControlLoopAsync, () => capture.mGetExecuteResult() == WebHtmlCaptureExecuteResult.NavigateError, "a navigate error");
 
@@ -253,7 +253,7 @@ namespace HtmlImageOut.Tests
                 using (WebHtmlCapture2 capture = new WebHtmlCapture2())
                 {
                     capture.eOperationModeChanged += m => modes.Enqueue(m);
-                    Assert.Equal(0, capture.mPrpare(view, null, url, true, Params(PageSizeMode.FixedSize, 100, 80, 1.0f)));
+                    Assert.Equal(0, capture.mPrepare(view, null, url, true, Params(PageSizeMode.FixedSize, 100, 80, 1.0f)));
                     capture.mStartCapture();
                     await Drive(capture.mControlLoopAsync, capture.mGetIsCaptBitmapUpdated, "a capture");
 

@@ -115,7 +115,7 @@ namespace Lorrabex.WebCapt
         // ex-size mode (width / height)
         private int    iPageWidth = 100;
         /// <summary>
-        /// These defaults are replaced by mSetNewCaptureParams during mPrpare.
+        /// These defaults are replaced by mSetNewCaptureParams during mPrepare.
         /// </summary>
         private int    iPageHeight = 100;
 
@@ -271,7 +271,7 @@ namespace Lorrabex.WebCapt
                         Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.Dispose A navigate error occured.");
                     }
                 }
-                // The control was handed in through mPrpare, and its caller keeps ownership.
+                // The control was handed in through mPrepare, and its caller keeps ownership.
                 this.Browser = null; // Do not dispose (incase "deleting object is failed").
 
                 // Initialize result image
@@ -1406,24 +1406,24 @@ namespace Lorrabex.WebCapt
         /// <param name="bInTryHideScrollBar"></param>
         /// <param name="cpInCaptParams"></param>
         /// <returns></returns>
-        public int mPrpare(WebBrowserCustom InBrowserHdr, ILogingTool InLog, string strInHtmlFilePath, bool bInTryHideScrollBar, WebHtmlCaptureParams cpInCaptParams)
+        public int mPrepare(WebBrowserCustom InBrowserHdr, ILogingTool InLog, string strInHtmlFilePath, bool bInTryHideScrollBar, WebHtmlCaptureParams cpInCaptParams)
         {
             // Throw error if browser is null.
             if (InBrowserHdr == null)
             {
-                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrpare InBrowserHdr is null.");
+                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrepare InBrowserHdr is null.");
                 return 1;
             }
             // Throw error if filepath is empty.
             if (strInHtmlFilePath == "")
             {
-                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrpare strInHtmlFilePath is empty.");
+                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrepare strInHtmlFilePath is empty.");
                 return 1;
             }
             // An instance is prepared only once. Another call returns 1 while a browser is held.
             if (this.Browser != null)
             {
-                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrpare Browser is already prepared.");
+                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrepare Browser is already prepared.");
                 return 1;
             }
 
@@ -1502,7 +1502,7 @@ namespace Lorrabex.WebCapt
                 // width and height only seed the first layout and are clamped to at least 2.
                 if ((cpInCaptParams.iPageWidth < 20) || (cpInCaptParams.iPageHeight < 20))
                 {
-                    Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrpare iPageWidth or iPageHeight is error.");
+                    Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrepare iPageWidth or iPageHeight is error.");
                     return 1;
                 }
             }
@@ -1510,17 +1510,17 @@ namespace Lorrabex.WebCapt
             // negative value disables reloading.
             if (cpInCaptParams.iLoadWaitMaxTime < 0)
             {
-                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrpare iLoadWaitMaxTime is error.");
+                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrepare iLoadWaitMaxTime is error.");
                 return 1;
             }
             if (cpInCaptParams.iInitialWaitingTime < 0)
             {
-                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrpare iInitialWaitingTime is error.");
+                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrepare iInitialWaitingTime is error.");
                 return 1;
             }
             if (cpInCaptParams.iImageCaptureInterval < 0)
             {
-                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrpare iImageCaptureInterval is error.");
+                Debug.mWriteComment(Debug.enSpace.Library_Complex, "WebHtmlCapture.mPrepare iImageCaptureInterval is error.");
                 return 1;
             }
 

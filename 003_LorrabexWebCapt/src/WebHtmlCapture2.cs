@@ -118,7 +118,7 @@ namespace Lorrabex.WebCapt {
 		/// <summary>
 		/// The handlers are unhooked before navigating to about:blank, so that navigation does not
 		/// update wlsLoadState. The WebView2 control is not disposed here; it stays with the caller
-		/// of mPrpare.
+		/// of mPrepare.
 		/// </summary>
 		protected void Dispose( bool bDisposing ) {
 			if( bDisposing ) {
@@ -248,7 +248,7 @@ namespace Lorrabex.WebCapt {
 			}
 
 			// While View is null this returns 128 and the state stays Initializing, so every call
-			// retries until mPrpare has set View.
+			// retries until mPrepare has set View.
 			_mChangeExecuteState( ExecuteState.Load );
 
 			return 0;
@@ -752,19 +752,19 @@ namespace Lorrabex.WebCapt {
         /// parameters. HistoryChanged is subscribed on View.CoreWebView2, so the control must
         /// already have its core initialized.
         /// </summary>
-        public int mPrpare( WebView2 InViewHdr, ILogingTool InLog, string strInHtmlFilePath, bool bInTryHideScrollBar, WebHtmlCaptureParams cpInCaptParams ) {
+        public int mPrepare( WebView2 InViewHdr, ILogingTool InLog, string strInHtmlFilePath, bool bInTryHideScrollBar, WebHtmlCaptureParams cpInCaptParams ) {
 			if( InViewHdr == null ) {
-				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrpare InViewHdr is null." );
+				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrepare InViewHdr is null." );
 				return 1;
 			}
 
 			if( strInHtmlFilePath == "" ) {
-				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrpare strInHtmlFilePath is empty." );
+				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrepare strInHtmlFilePath is empty." );
 				return 1;
 			}
 
 			if( View != null ) {
-				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrpare View is already prepared." );
+				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrepare View is already prepared." );
 				return 1;
 			}
 
@@ -813,23 +813,23 @@ namespace Lorrabex.WebCapt {
 		public int mSetNewCaptureParams( WebHtmlCaptureParams cpInCaptParams ) {
 			if( cpInCaptParams.psmPageSizeMode == PageSizeMode.FixedSize ) {
 				if( cpInCaptParams.iPageWidth < 20 || cpInCaptParams.iPageHeight < 20 ) {
-					Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrpare iPageWidth or iPageHeight is error." );
+					Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrepare iPageWidth or iPageHeight is error." );
 					return 1;
 				}
 			}
 
 			if( cpInCaptParams.iLoadWaitMaxTime < 0 ) {
-				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrpare iLoadWaitMaxTime is error." );
+				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrepare iLoadWaitMaxTime is error." );
 				return 1;
 			}
 
 			if( cpInCaptParams.iInitialWaitingTime < 0 ) {
-				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrpare iInitialWaitingTime is error." );
+				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrepare iInitialWaitingTime is error." );
 				return 1;
 			}
 
 			if( cpInCaptParams.iImageCaptureInterval < 0 ) {
-				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrpare iImageCaptureInterval is error." );
+				Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2.mPrepare iImageCaptureInterval is error." );
 				return 1;
 			}
 

@@ -1000,7 +1000,7 @@ namespace Lorrabex.WebCapt
                 }
 
                 // ブラウザ制御を準備する
-                if (Capture.mPrpare(InView, InLog, strInHtmlFilePath, bInTryHideScrollBar, cpInCaptParams) != 0)
+                if (Capture.mPrepare(InView, InLog, strInHtmlFilePath, bInTryHideScrollBar, cpInCaptParams) != 0)
                 {
                     Debug.mWriteComment(Debug.enSpace.s_process, "WebImageSaveManager.mPrepare " + "The Capture is not prepared.");
                     Capture.Dispose();

@@ -1348,7 +1348,7 @@ namespace HtmlImageOut
 				// change pushes the new values into the live manager without rebuilding, even if
 				// other values changed too; no change leaves the manager as it is. SParam must be
 				// overwritten before either path runs, because both read from it.
-				bool bNeedNewCapCreate = !(tspNewParams.mComfirmEqual(this.SParam));
+				bool bNeedNewCapCreate = !(tspNewParams.mConfirmEqual(this.SParam));
 				bool bTrimNotEqual = !(tspNewParams.mConfirmEqual_TrimParams(this.SParam));
 
 				this.SParam.mCopy(tspNewParams);

@@ -190,7 +190,7 @@ namespace HtmlImageOut
         /// </summary>
         /// <param name="Object"></param>
         /// <returns>同じならtrue</returns>
-        public bool mComfirmEqual(CommonSettingParam Object)
+        public bool mConfirmEqual(CommonSettingParam Object)
         {
             if (this.bRemoveUserDataStartup != Object.bRemoveUserDataStartup)
             {
@@ -222,7 +222,7 @@ namespace HtmlImageOut
             {
                 return (false);
             }
-            if(this.msspServerParam.mComfirmEqual(Object.msspServerParam) == false)
+            if(this.msspServerParam.mConfirmEqual(Object.msspServerParam) == false)
             {
                 return(false);
             }

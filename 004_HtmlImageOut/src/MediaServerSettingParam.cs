@@ -82,7 +82,7 @@ namespace HtmlImageOut
         }
 
         //'--- 等値か確認
-        public Boolean mComfirmEqual(MediaServerSettingParam Object)
+        public Boolean mConfirmEqual(MediaServerSettingParam Object)
         {
             if (msmServerMode != Object.msmServerMode) { return false; }
             if (strServerAddress != Object.strServerAddress) { return false; }
@@ -209,7 +209,7 @@ namespace HtmlImageOut
 
             ServerAuthUserName = null;
             ServerAuthHash = null;
-            // A count of 0 stores empty arrays, not null. mComfirmEqual treats empty and null as
+            // A count of 0 stores empty arrays, not null. mConfirmEqual treats empty and null as
             // different, so settings that were reset and settings that were set to zero users do
             // not compare equal.
             ServerAuthUserName = new String[Math.Max(0, iInAuthNum)];

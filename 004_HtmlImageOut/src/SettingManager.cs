@@ -300,7 +300,7 @@ namespace HtmlImageOut
             bool bIsSaved = false;
 
             // PreviousSetting holds what the file holds since mPrepare, so only an edit saves.
-            if (CurrentSettings.mComfirmEqual(PreviousSetting) == false)
+            if (CurrentSettings.mConfirmEqual(PreviousSetting) == false)
             {
                 if (_mSaveToSettingFile() != 0)
                 {

@@ -147,7 +147,7 @@ namespace HtmlImageOut
         }
 
         /// 同一設定の確認
-        public bool mComfirmEqual(SettingParam Object)
+        public bool mConfirmEqual(SettingParam Object)
         {
             // Comparison includes the capture-started flag, so two slots with identical page
             // settings differ while one is running and the other is not.

@@ -190,7 +190,7 @@ namespace HtmlImageOut
             }
         }
 
-        public bool mComfirmEqual(SettingsProperty Object)
+        public bool mConfirmEqual(SettingsProperty Object)
         {
             bool bEqual = true;
 
@@ -203,7 +203,7 @@ namespace HtmlImageOut
                     for (int i = 0; i < this.spSettingParams.Length; i++)
                     {
 
-                        if (!this.spSettingParams[i].mComfirmEqual(Object.spSettingParams[i]))
+                        if (!this.spSettingParams[i].mConfirmEqual(Object.spSettingParams[i]))
                         {
                             bEqual = false;
                             break;
@@ -221,7 +221,7 @@ namespace HtmlImageOut
                 return false;
             }
 
-            if (!cspCommonParams.mComfirmEqual(Object.cspCommonParams))
+            if (!cspCommonParams.mConfirmEqual(Object.cspCommonParams))
             {
                 return false;
             }

@@ -49,7 +49,7 @@ namespace HtmlImageOut
 		}
 	
 		/// <summary>終了化処理。</summary>
-		private void _mFInalize()
+		private void _mFinalize()
 		{
 		}
 
@@ -329,7 +329,7 @@ namespace HtmlImageOut
 		protected override void Dispose(bool disposing)
 		{
 			// Runs before the components are disposed so it can still reach the controls.
-			_mFInalize();
+			_mFinalize();
 
 			if (disposing && (components != null))
 			{

@@ -12,7 +12,7 @@ namespace HtmlImageOut
         /// <param name="disposing">マネージ リソースが破棄される場合 true、破棄されない場合は false です。</param>
         protected override void Dispose(bool disposing)
         {
-            _mFInalize();
+            _mFinalize();
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -15,7 +15,7 @@ namespace HtmlImageOut
         private void _mInitialize()
         {
         }
-        private void _mFInalize()
+        private void _mFinalize()
         {
         }
 

@@ -74,7 +74,7 @@ namespace HtmlImageOut
             bRemoveUserDataStartupSelected = false;
         }
 
-        private void _mFInalize()
+        private void _mFinalize()
         {
         }
 
@@ -490,7 +490,7 @@ namespace HtmlImageOut
 
         protected override void Dispose(bool disposing)
         {
-            _mFInalize();
+            _mFinalize();
             if (disposing && (components != null))
             {
                 components.Dispose();
