@@ -102,13 +102,13 @@ namespace HtmlImageOut
 									ref iOptionParam_ImageSaveInterval,     ref bOptionParam_UsetTimeStamp, 
 									ref iOptionParam_IinitialWaitTime       );
 
-			bool			bTimmingParam_UseTriming		= false;						//!< トリミングを有効？
-			int				iTimmingParam_Top				= 0;							//!< 上端
-			int				iTimmingParam_Bottom			= 0;							//!< 下端
-			int				iTimmingParam_Left				= 0;							//!< 左端
-			int				iTimmingParam_Right				= 0;							//!< 右端
-			_ = Params.mGetTrimingParams(ref bTimmingParam_UseTriming, ref iTimmingParam_Top,
-									ref iTimmingParam_Bottom,	ref iTimmingParam_Left, ref iTimmingParam_Right);
+			bool			bTrimmingParam_UseTrimming		= false;						//!< トリミングを有効？
+			int				iTrimmingParam_Top				= 0;							//!< 上端
+			int				iTrimmingParam_Bottom			= 0;							//!< 下端
+			int				iTrimmingParam_Left				= 0;							//!< 左端
+			int				iTrimmingParam_Right				= 0;							//!< 右端
+			_ = Params.mGetTrimingParams(ref bTrimmingParam_UseTrimming, ref iTrimmingParam_Top,
+									ref iTrimmingParam_Bottom,	ref iTrimmingParam_Left, ref iTrimmingParam_Right);
 
 			//表示更新
 			cbUseReloading.Checked = bOptionParam_UseReloading;
@@ -171,12 +171,12 @@ namespace HtmlImageOut
 
 			// Setting Checked here can already raise cbUseTrimming_CheckedChanged, but only when
 			// the value actually changes.
-			cbUseTrimming.Checked = bTimmingParam_UseTriming;
+			cbUseTrimming.Checked = bTrimmingParam_UseTrimming;
 
 			// The trimming controls range 0..10000 pixels; the int is widened to decimal once per
 			// side so the comparisons and the assignment use the same value, e.g. 12000 shows as
 			// 10000.
-			decimal iWkValue = (decimal)iTimmingParam_Top;
+			decimal iWkValue = (decimal)iTrimmingParam_Top;
 			if (iWkValue < nudTrimming_Top.Minimum)
 			{
 				nudTrimming_Top.Value = nudTrimming_Top.Minimum;
@@ -193,7 +193,7 @@ namespace HtmlImageOut
 				}
 			}
 
-			iWkValue = (decimal)iTimmingParam_Bottom;
+			iWkValue = (decimal)iTrimmingParam_Bottom;
 			if (iWkValue < nudTrimming_Bottom.Minimum)
 			{
 				nudTrimming_Bottom.Value = nudTrimming_Bottom.Minimum;
@@ -210,7 +210,7 @@ namespace HtmlImageOut
 				}
 			}
 
-			iWkValue = (decimal)iTimmingParam_Left;
+			iWkValue = (decimal)iTrimmingParam_Left;
 			if (iWkValue < nudTrimming_Left.Minimum)
 			{
 				nudTrimming_Left.Value = nudTrimming_Left.Minimum;
@@ -227,7 +227,7 @@ namespace HtmlImageOut
 				}
 			}
 
-			iWkValue = (decimal)iTimmingParam_Right;
+			iWkValue = (decimal)iTrimmingParam_Right;
 			if (iWkValue < nudTrimming_Right.Minimum)
 			{
 				nudTrimming_Right.Value = nudTrimming_Right.Minimum;
@@ -277,14 +277,14 @@ namespace HtmlImageOut
 									iOptionParam_ImageSaveInterval, bOptionParam_UsetTimeStamp,
 									iOptionParam_IinitialWaitTime		);
 
-			bool	bTimmingParam_UseTriming		= cbUseTrimming.Checked;
-			int		iTimmingParam_Top				= (int)nudTrimming_Top.Value;
-			int		iTimmingParam_Bottom			= (int)nudTrimming_Bottom.Value;
-			int		iTimmingParam_Left				= (int)nudTrimming_Left.Value;
-			int		iTimmingParam_Right				= (int)nudTrimming_Right.Value;
+			bool	bTrimmingParam_UseTrimming		= cbUseTrimming.Checked;
+			int		iTrimmingParam_Top				= (int)nudTrimming_Top.Value;
+			int		iTrimmingParam_Bottom			= (int)nudTrimming_Bottom.Value;
+			int		iTrimmingParam_Left				= (int)nudTrimming_Left.Value;
+			int		iTrimmingParam_Right				= (int)nudTrimming_Right.Value;
 
-			_ = OutParams.mSetTrimmingParams(bTimmingParam_UseTriming, iTimmingParam_Top,
-										iTimmingParam_Bottom, iTimmingParam_Left, iTimmingParam_Right);
+			_ = OutParams.mSetTrimmingParams(bTrimmingParam_UseTrimming, iTrimmingParam_Top,
+										iTrimmingParam_Bottom, iTrimmingParam_Left, iTrimmingParam_Right);
 
 			return (0);
 		}
