@@ -152,7 +152,7 @@ namespace HtmlImageOut.Tests
             // the settings dialog's remove button takes effect at the next start
             SettingManager sm = new SettingManager();
             Assert.Equal(0, sm.mPrepare(settings, 5));
-            sm.mGetCommonSettingsHdr().mSetRemoveUserDataFoldera(true);
+            sm.mGetCommonSettingsHdr().mSetRemoveUserDataFolder(true);
             sm.mCheckSettingUpdateAndSave();
             Directory.CreateDirectory(Path.Combine(userData, "Default"));
             Assert.Equal(0, RunProgram(home, "-startup"));

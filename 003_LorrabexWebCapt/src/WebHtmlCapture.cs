@@ -100,7 +100,7 @@ namespace Lorrabex.WebCapt
         #endregion
 
         #region Level07 -- External Definitions
-        #region Fileds
+        #region Fields
         // HTML browser controll handler
         private WebBrowserCustom Browser = null;
 
@@ -183,7 +183,7 @@ namespace Lorrabex.WebCapt
         private bool bNewBitmapPrepared = false;
 
         // executePageSet ReExecure required flag
-        private bool bRequireExecurePageSet = false;
+        private bool bRequireExecutePageSet = false;
 
         // Navigate error detected flag
         private bool bNavigateError = false;
@@ -664,7 +664,7 @@ namespace Lorrabex.WebCapt
             bool bExceptionOccured = false;
 
             // Reset flag
-            this.bRequireExecurePageSet = false;
+            this.bRequireExecutePageSet = false;
 
 
             if (this.bTryHideScrollBar)
@@ -977,7 +977,7 @@ namespace Lorrabex.WebCapt
             {
                 // The document is measured again after drawing. A mismatch with the bitmap size is
                 // only traced: the capture is still published and the control is not resized here.
-                // A new resize happens only through mExecurePageSetAgain or a full reload.
+                // A new resize happens only through mExecutePageSetAgain or a full reload.
                 if (psmPageSizeMode == PageSizeMode.AutoSizeExtend)
                 {
                     // Get current contents document size
@@ -1105,7 +1105,7 @@ namespace Lorrabex.WebCapt
             }
 
             // Execure page set is requested ?
-            if (this.bRequireExecurePageSet)
+            if (this.bRequireExecutePageSet)
             {
                 // Log
                 this._mAddLog(LogingSpace.ModelingStatus, "ページの表示再設定 (" + this.strHtmlFilePath + ")");
@@ -1242,7 +1242,7 @@ namespace Lorrabex.WebCapt
         #endregion
         #endregion
 
-        #region Exexute State - Errors
+        #region Execute State - Errors
 
         /// <summary>
         /// Execute Error state
@@ -1262,7 +1262,7 @@ namespace Lorrabex.WebCapt
         }
         #endregion
 
-        #region Excure State - End
+        #region Execute State - End
 
         /// <summary>
         /// Execute End
@@ -1563,11 +1563,11 @@ namespace Lorrabex.WebCapt
         /// Execure page set agein
         /// </summary>
         /// <returns></returns>
-        public int mExecurePageSetAgain()
+        public int mExecutePageSetAgain()
         {
             // The request is read only in NextCaptureWaiting, after the reload check. PageSet
             // clears it, so several requests before then cause one resize.
-            this.bRequireExecurePageSet = true;
+            this.bRequireExecutePageSet = true;
 
             return 0;
         }

@@ -63,7 +63,7 @@ namespace Lorrabex.WebCapt {
 		private volatile bool bAllowCapture;
 		private volatile bool bPageOperationRequired;
 		private volatile bool bNewBitmapPrepared;
-		private volatile bool bRequireExecurePageSet;
+		private volatile bool bRequireExecutePageSet;
 
 		private	ExecuteState			esState;
 
@@ -95,7 +95,7 @@ namespace Lorrabex.WebCapt {
 			bAllowCapture = false;
 			bPageOperationRequired = false;
 			bNewBitmapPrepared = false;
-			bRequireExecurePageSet = false;
+			bRequireExecutePageSet = false;
 
 			esState = ExecuteState.Initializing;
 
@@ -166,7 +166,7 @@ namespace Lorrabex.WebCapt {
 
 		/// <summary>
 		/// Error outcomes count as completed so that the waiting states move on. Only the
-		/// HTTP-status error is later reported as a navigate error, by _mIsNavagateError.
+		/// HTTP-status error is later reported as a navigate error, by _mIsNavigateError.
 		/// </summary>
 		private bool _mIsLoadCompleted() {
 			int iComp = wlsLoadState.mGetIsNavigationCompleted();
@@ -180,7 +180,7 @@ namespace Lorrabex.WebCapt {
 			return false;
 		}
 
-		private bool _mIsNavagateError() {
+		private bool _mIsNavigateError() {
 			if( wlsLoadState.mGetIsNavigationCompleted() == WebLoadState.NAVIGATETION_ERROR_HTTPSTATUS ) return true;
 			return false;
 		}
@@ -207,12 +207,12 @@ namespace Lorrabex.WebCapt {
 		/// fCurrentZoomRatio is updated even if setting the zoom throws. The same ratio is
 		/// therefore not attempted again on later steps; a different ratio will be.
 		/// </summary>
-		private int _mSetNewZoonRatio( float fNewZoomRatio ) {
+		private int _mSetNewZoomRatio( float fNewZoomRatio ) {
 			if( fNewZoomRatio != fCurrentZoomRatio ) {
 				try {
 					View.ZoomFactor = fNewZoomRatio;
 				} catch( Exception e ) {
-					Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2._mSetNewZoonRatio Browser Zoom is not set. -> " + e.Message );
+					Debug.mWriteComment( Debug.enSpace.WebCaptLib, "WebHtmlCapture2._mSetNewZoomRatio Browser Zoom is not set. -> " + e.Message );
 				}
 
 				fCurrentZoomRatio = fNewZoomRatio;
@@ -344,9 +344,9 @@ namespace Lorrabex.WebCapt {
 			string strErrorText = "";
 			bool bFailed = false;
 
-			bRequireExecurePageSet = false;
+			bRequireExecutePageSet = false;
 
-			_mSetNewZoonRatio( fZoomRatio );
+			_mSetNewZoomRatio( fZoomRatio );
 
 			if( bTryHideScrollBar ) {
 				string strRet = "";
@@ -464,7 +464,7 @@ namespace Lorrabex.WebCapt {
 			// reacts to operation mode, reload time and page-set requests.
 			if( !bAllowCapture ) {		// 画像キャプチャーを止めているとき（つまり、別スレッドによって画像を取らせないようにしているとき）
 				swWaitTimer.mStart();
-				if( _mIsNavagateError() ) {
+				if( _mIsNavigateError() ) {
 					_mChangeExecuteState( ExecuteState.LoadRetryWaiting );
 				} else {
 					_mChangeExecuteState( ExecuteState.NextCaptureWaiting );
@@ -570,7 +570,7 @@ namespace Lorrabex.WebCapt {
 
 			swWaitTimer.mStart();
 
-			if( _mIsNavagateError() ) {
+			if( _mIsNavigateError() ) {
 				_mChangeExecuteState( ExecuteState.LoadRetryWaiting );
 			} else {
 				_mAddLog( LogingSpace.Debug, "キャプチャー成功 (" + strHtmlFilePath + ")" );
@@ -594,7 +594,7 @@ namespace Lorrabex.WebCapt {
 				return 0;
 			}
 
-			if( bRequireExecurePageSet ) {
+			if( bRequireExecutePageSet ) {
 				_mAddLog( LogingSpace.Trace, "ページの表示再設定 (" + strHtmlFilePath + ")" );
 				swWaitTimer.mStart();
 				_mChangeExecuteState( ExecuteState.LoadWaiting2 );
@@ -629,7 +629,7 @@ namespace Lorrabex.WebCapt {
 		}
 
 		/// <summary>
-		/// This state is entered after mExecurePageSetAgain or when leaving operation mode. It goes
+		/// This state is entered after mExecutePageSetAgain or when leaving operation mode. It goes
 		/// to PageSet without reloading, once loading has completed and at least iWAITING2_MINWAIT
 		/// ms have passed since the timer was started.
 		/// </summary>
@@ -680,7 +680,7 @@ namespace Lorrabex.WebCapt {
 				_mChangeExecuteState( ExecuteState.LoadWaiting2 );
 			}
 
-			_mSetNewZoonRatio( fZoomRatio );
+			_mSetNewZoomRatio( fZoomRatio );
 
 			return 0;
 		}
@@ -773,7 +773,7 @@ namespace Lorrabex.WebCapt {
 			strHtmlFilePath = strInHtmlFilePath;
 			bTryHideScrollBar = bInTryHideScrollBar;
 
-			// The cache is seeded from the control, so the first _mSetNewZoonRatio writes only
+			// The cache is seeded from the control, so the first _mSetNewZoomRatio writes only
 			// when the requested ratio differs.
 			fCurrentZoomRatio = (float)( View.ZoomFactor );
 
@@ -840,8 +840,8 @@ namespace Lorrabex.WebCapt {
 			return 0;
 		}
 
-		public int mExecurePageSetAgain() {
-			bRequireExecurePageSet = true;
+		public int mExecutePageSetAgain() {
+			bRequireExecutePageSet = true;
 			return 0;
 		}
 
@@ -869,7 +869,7 @@ namespace Lorrabex.WebCapt {
 				case ExecuteState.RefreshWaiting:
 				case ExecuteState.PageSet:
 				case ExecuteState.InitialWaiting:
-					if( _mIsNavagateError() ) {
+					if( _mIsNavigateError() ) {
 						wcrResult = WebHtmlCaptureExecuteResult.NavigateError;
 					} else {
 						wcrResult = WebHtmlCaptureExecuteResult.Starting;
@@ -881,7 +881,7 @@ namespace Lorrabex.WebCapt {
 				case ExecuteState.LoadRetryWaiting:
 				case ExecuteState.LoadWaiting2:
 				case ExecuteState.PageOperationInitialize:
-					if( _mIsNavagateError() ) {
+					if( _mIsNavigateError() ) {
 						wcrResult = WebHtmlCaptureExecuteResult.NavigateError;
 					} else {
 						wcrResult = WebHtmlCaptureExecuteResult.Started;

@@ -829,8 +829,8 @@ namespace Lorrabex.WebCapt
                         mrImageSaveLockHdr.mGetPermission();
                         bLockRequired = true;
                     }
-                    string strOutErrarText = "";
-                    iResult = _mSaveImageToFile(strFilePath, msSavingStream, bCreateMD5HashFile, ref strOutErrarText);
+                    string strOutErrorText = "";
+                    iResult = _mSaveImageToFile(strFilePath, msSavingStream, bCreateMD5HashFile, ref strOutErrorText);
                     if (bLockRequired == true)
                     {
                         mrImageSaveLockHdr.mReturnPermission();
@@ -840,7 +840,7 @@ namespace Lorrabex.WebCapt
                     msSavingStream = null;
                     if (iResult != 0)
                     {
-                        _mAddLog(LogingSpace.s_fail, "画像保存失敗 (" + strSavingImageFilePath + " : " + strOutErrarText + ")");
+                        _mAddLog(LogingSpace.s_fail, "画像保存失敗 (" + strSavingImageFilePath + " : " + strOutErrorText + ")");
                         Debug.mWriteComment(Debug.enSpace.s_process, "WebImageSaveManager._mCreateCaptureImage " + "msSavingStream is not prepared.");
                         return 2;
                     }
@@ -949,21 +949,21 @@ namespace Lorrabex.WebCapt
         /// <param name="extInConnectionPoolHdr">外部送信時のコネクション情報プールのハンドル</param>
         /// <param name="strInSavingFilePath">画像保存ファイルパス</param>
         /// <param name="iInSavingInterval">定期保存間隔(ms)</param>
-        /// <param name="bInWriteTImestamp">画像にタイムスタンプを書き込むか</param>
-        /// <param name="tpInTrimmingparams">トリミング設定</param>
+        /// <param name="bInWriteTimestamp">画像にタイムスタンプを書き込むか</param>
+        /// <param name="tpInTrimmingParams">トリミング設定</param>
         /// <param name="bInCreateMD5HashFile">保存時、MD5ハッシュファイルを作成するか</param>
         /// <param name="InView">webView2インスタンス</param>
         /// <param name="strInHtmlFilePath">webView2で開くファイルのパス</param>
         /// <param name="bInTryHideScrollBar">スクロールバーを非表示にするか</param>
         /// <param name="cpInCaptParams">キャプチャパラメータ</param>
         /// <param name="InLog">ログインスタンス</param>
-        /// <param name="OperationModeChandeRequired">運用モード変更を命令するイベント</param>
+        /// <param name="OperationModeChangeRequired">運用モード変更を命令するイベント</param>
         /// <param name="mrInImageSaveLockHdr">保存ファイル排他用ハンドル</param>
         /// <returns>0:成功, other:error</returns>
         public int mPrepare(SaveMode smInSaveMode, FileDataSendConnectionPool? extInConnectionPoolHdr,
-            string strInSavingFilePath, int iInSavingInterval, bool bInWriteTImestamp, WebImageTrimmingParams tpInTrimmingparams, bool bInCreateMD5HashFile,
+            string strInSavingFilePath, int iInSavingInterval, bool bInWriteTimestamp, WebImageTrimmingParams tpInTrimmingParams, bool bInCreateMD5HashFile,
             WebView2 InView, string strInHtmlFilePath, bool bInTryHideScrollBar, WebHtmlCaptureParams cpInCaptParams,
-            ILogingTool InLog, deleWebPageOperationModeChange? OperationModeChandeRequired, MemoryResourceManager? mrInImageSaveLockHdr)
+            ILogingTool InLog, deleWebPageOperationModeChange? OperationModeChangeRequired, MemoryResourceManager? mrInImageSaveLockHdr)
         {
             do
             {
@@ -990,13 +990,13 @@ namespace Lorrabex.WebCapt
                 smMode = smInSaveMode;
                 strSavingImageFilePath = strInSavingFilePath;
                 iImageSaveInterval = iInSavingInterval;
-                bWriteTimestamp = bInWriteTImestamp;
-                tpTrimmingParams.mCopy(tpInTrimmingparams);
+                bWriteTimestamp = bInWriteTimestamp;
+                tpTrimmingParams.mCopy(tpInTrimmingParams);
                 bCreateMD5HashFile = bInCreateMD5HashFile;
                 Capture = new WebHtmlCapture2();
-                if (OperationModeChandeRequired != null)
+                if (OperationModeChangeRequired != null)
                 {
-                    Capture.eOperationModeChanged += OperationModeChandeRequired;
+                    Capture.eOperationModeChanged += OperationModeChangeRequired;
                 }
 
                 // ブラウザ制御を準備する
@@ -1027,12 +1027,12 @@ namespace Lorrabex.WebCapt
         /// <param name="smInSaveMode"></param>
         /// <param name="strInSavingFilePath"></param>
         /// <param name="iInSavingInterval"></param>
-        /// <param name="bInWriteTImestamp"></param>
-        /// <param name="tpInTrimmingparams"></param>
+        /// <param name="bInWriteTimestamp"></param>
+        /// <param name="tpInTrimmingParams"></param>
         /// <param name="cpInCaptParams"></param>
         /// <returns></returns>
         public int mSetNewParams(SaveMode smInSaveMode, string strInSavingFilePath, 
-            int iInSavingInterval, bool bInWriteTImestamp, WebImageTrimmingParams tpInTrimmingparams, WebHtmlCaptureParams cpInCaptParams)
+            int iInSavingInterval, bool bInWriteTimestamp, WebImageTrimmingParams tpInTrimmingParams, WebHtmlCaptureParams cpInCaptParams)
         {
             do
             {
@@ -1051,8 +1051,8 @@ namespace Lorrabex.WebCapt
                     smMode = smInSaveMode;
                     strSavingImageFilePath = strInSavingFilePath;
                     iImageSaveInterval = iInSavingInterval;
-                    bWriteTimestamp = bInWriteTImestamp;
-                    tpTrimmingParams.mCopy(tpInTrimmingparams);
+                    bWriteTimestamp = bInWriteTimestamp;
+                    tpTrimmingParams.mCopy(tpInTrimmingParams);
                     if (Capture.mSetNewCaptureParams(cpInCaptParams) != 0)
                     {
                         Debug.mWriteComment(Debug.enSpace.s_process, "WebImageSaveManager.mSetNewParams " + "The Capture param is not set.");
@@ -1088,7 +1088,7 @@ namespace Lorrabex.WebCapt
                 }
                     
                 // 設定取得・設定更新を直ちに行う
-                Capture.mExecurePageSetAgain();
+                Capture.mExecutePageSetAgain();
             }
             while (false);
 

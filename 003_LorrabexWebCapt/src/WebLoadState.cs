@@ -35,7 +35,7 @@ namespace Lorrabex.WebCapt
         /// <summary>
         /// NavigationCompleted Error flag.
         /// </summary>
-        private bool bNavagationError;
+        private bool bNavigationError;
 
         /// <summary>
         /// NavigationCompleted Error code.
@@ -93,7 +93,7 @@ namespace Lorrabex.WebCapt
                 "    SourceChanged: " + bSourceChanged.ToString() +
                 "    ContentLoading: " + bContentLoading.ToString() + "  ErrorPageLoaded: " + bErrorPageLoaded.ToString() +
                 "    HistoryChanged: " + bHistoryChanged.ToString() +
-                "    NavigationCompleted: " + bNavigationCompleted.ToString() + "  NavigationError: " + bNavagationError.ToString() + "  ErrorCode: " + iErrorCode.ToString());
+                "    NavigationCompleted: " + bNavigationCompleted.ToString() + "  NavigationError: " + bNavigationError.ToString() + "  ErrorCode: " + iErrorCode.ToString());
             return 0;
         }
 
@@ -110,7 +110,7 @@ namespace Lorrabex.WebCapt
             bNavigationCompleted = false;
 
             bErrorPageLoaded = false;
-            bNavagationError = false;
+            bNavigationError = false;
             // An error code of -1 means NavigationCompleted has not yet been recorded for the
             // current navigation.
             iErrorCode = -1;
@@ -194,8 +194,8 @@ namespace Lorrabex.WebCapt
         /// Sets content loading completed status.
         /// </summary>
         /// <param name="ullNavigationId">Navigation ID.</param>
-        /// <param name="bIsErroPageLoaded">Error page load flag.</param>
-        public int mSetContentLoading(ulong ullNavigationId, bool bIsErroPageLoaded)
+        /// <param name="bIsErrorPageLoaded">Error page load flag.</param>
+        public int mSetContentLoading(ulong ullNavigationId, bool bIsErrorPageLoaded)
         {
             if (bInitialized)
             {
@@ -215,7 +215,7 @@ namespace Lorrabex.WebCapt
 
             // The error-page flag only ever goes from false to true within a sequence, so a later
             // normal ContentLoading does not clear it.
-            if (bIsErroPageLoaded)
+            if (bIsErrorPageLoaded)
             {
                 bErrorPageLoaded = true;
                 Debug.mWriteComment(Debug.enSpace.Web, "WebLoadState.mSetContentLoading Error page loaded : " + ullNavigationId.ToString());
@@ -270,7 +270,7 @@ namespace Lorrabex.WebCapt
             // mGetIsNavigationCompleted return 2.
             if (!bSucceeded)
             {
-                bNavagationError = true;
+                bNavigationError = true;
                 Debug.mWriteComment(Debug.enSpace.Web, "WebLoadState.mSetNavigationCompleted Navigation failure : " + ullNavigationId.ToString());
             }
             else
@@ -303,7 +303,7 @@ namespace Lorrabex.WebCapt
 
             if (bNavigationCompleted)
             {
-                if (bErrorPageLoaded || bNavagationError)
+                if (bErrorPageLoaded || bNavigationError)
                 {
                     return 2;
                 }
@@ -322,7 +322,7 @@ namespace Lorrabex.WebCapt
         {
             // This is true as soon as an error page has loaded, even before NavigationCompleted
             // arrives.
-            if (bErrorPageLoaded || bNavagationError)
+            if (bErrorPageLoaded || bNavigationError)
             {
                 return true;
             }

@@ -66,7 +66,7 @@ namespace HtmlImageOut
         /// <summary>
         /// 認証省略フラグ（設定値）
         /// </summary>
-        private bool bBypathAuth = false;
+        private bool bBypassAuth = false;
 
         /// <summary>
         /// 外部メディアサーバー本体
@@ -109,7 +109,7 @@ namespace HtmlImageOut
             strServerIp = "";
             iServerPort = -1;
             AuthParams = null;
-            bBypathAuth = false;
+            bBypassAuth = false;
             extServer = null;
             extWaitingPool = null;
             extConnectionPools = null;
@@ -365,7 +365,7 @@ namespace HtmlImageOut
             {
                 AuthParams = null;
             }
-            bBypathAuth = bInBypassAuth;
+            bBypassAuth = bInBypassAuth;
 
             bool bHasError = false;
 
@@ -436,7 +436,7 @@ namespace HtmlImageOut
                     available_media_names[0] = strMEDIA_NAME;
                     // In bypass mode no credentials are passed and the flag is true; otherwise the
                     // configured AuthParams are used, which may be null if none were set.
-                    if (bBypathAuth)
+                    if (bBypassAuth)
                     {
                         confirmed.SetInitialMediaParameters(available_media_names, strRealm, null, true);
                     }

@@ -840,14 +840,14 @@ namespace HtmlImageOut
 			string strTSPUrl = "", strTSPSavePath = "";
 			bool bTSPIsSendToServer = false;
 			bool bTSPPageAutoSize = false;
-			int iTSPPageWidth = 100, iTSPPageHeight = 100, iTSPZoomRatioParcentage = 100;
+			int iTSPPageWidth = 100, iTSPPageHeight = 100, iTSPZoomRatioPercentage = 100;
 			xSParam.mGetPageParams(ref strTSPUrl
 				, ref strTSPSavePath
 				, ref bTSPIsSendToServer
 				, ref bTSPPageAutoSize
 				, ref iTSPPageWidth
 				, ref iTSPPageHeight
-				, ref iTSPZoomRatioParcentage);
+				, ref iTSPZoomRatioPercentage);
 
 			bool bTSPIsPageReload = false;
 			int iTSPReloadInterval = 0, iTSPImageSaveInterval = 0;
@@ -904,7 +904,7 @@ namespace HtmlImageOut
 			}
 			CaptParams.iPageWidth = iTSPPageWidth;
 			CaptParams.iPageHeight = iTSPPageHeight;
-			CaptParams.fZoomRatio = (float)iTSPZoomRatioParcentage / 100.0f;
+			CaptParams.fZoomRatio = (float)iTSPZoomRatioPercentage / 100.0f;
 			CaptParams.iLoadWaitMaxTime = CaptureWindowsControl2.iLOAD_WAIT_MAX_TIME;
 			if(bTSPIsPageReload == false)
 			{
@@ -1047,14 +1047,14 @@ namespace HtmlImageOut
 			string strTSPUrl = "", strTSPSavePath = "";
 			bool bTSPIsSendToServer = false;
 			bool bTSPPageAutoSize = false;
-			int iTSPPageWidth = 100, iTSPPageHeight = 100, iTSPZoomRatioParcentage = 100;
+			int iTSPPageWidth = 100, iTSPPageHeight = 100, iTSPZoomRatioPercentage = 100;
 			xSParam.mGetPageParams(ref strTSPUrl
 				, ref strTSPSavePath
 				, ref bTSPIsSendToServer
 				, ref bTSPPageAutoSize
 				, ref iTSPPageWidth
 				, ref iTSPPageHeight
-				, ref iTSPZoomRatioParcentage);
+				, ref iTSPZoomRatioPercentage);
 
 
 			this.tbUrl.Text = strTSPUrl;
@@ -1088,7 +1088,7 @@ namespace HtmlImageOut
 			this.cbAutoPageSize.Checked = bTSPPageAutoSize;
 			try
 			{
-				this.nudZoom.Value = (decimal)iTSPZoomRatioParcentage;
+				this.nudZoom.Value = (decimal)iTSPZoomRatioPercentage;
 			}
 			catch(Exception e)
 			{

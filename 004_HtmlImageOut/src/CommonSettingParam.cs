@@ -234,7 +234,7 @@ namespace HtmlImageOut
         /// </summary>
         /// <param name="bInRemoveUserDataStartup"></param>
         /// <returns></returns>
-        public int mSetRemoveUserDataFoldera(bool bInRemoveUserDataStartup)
+        public int mSetRemoveUserDataFolder(bool bInRemoveUserDataStartup)
         {
             bRemoveUserDataStartup = bInRemoveUserDataStartup;
             return (0);
@@ -345,11 +345,11 @@ namespace HtmlImageOut
         /// </summary>
         /// <param name="waiInAccessInfo"></param>
         /// <returns></returns>
-        public int mSetWebAccenssInfo(WebAccessInfo waiInAccessInfo)
+        public int mSetWebAccessInfo(WebAccessInfo waiInAccessInfo)
         {
             if(waiInAccessInfo == null)
             {
-                Debug.mWriteComment(Debug.enSpace.PROGSPACE, "CommonSettingParam.mSetWebAccenssInfo waiInAccessInfo is null.");
+                Debug.mWriteComment(Debug.enSpace.PROGSPACE, "CommonSettingParam.mSetWebAccessInfo waiInAccessInfo is null.");
                 return(1);
             }
             waiAccessInfo.mCopy(waiInAccessInfo);

@@ -15,7 +15,7 @@ namespace HtmlImageOut
 		#region メンバ
 
 		///<summary>設定ファイルのパス</summary>
-		private string strSettingFilePathl;
+		private string strSettingFilePath;
 
 		/// <summary>現行設定</summary>
 		private SettingsProperty CurrentSettings;
@@ -34,7 +34,7 @@ namespace HtmlImageOut
 		{
 			// The path stays empty until mPrepare sets it, so loading and saving need mPrepare to
 			// run first.
-			strSettingFilePathl = "";
+			strSettingFilePath = "";
             CurrentSettings = new SettingsProperty();
             PreviousSetting = new SettingsProperty();
         }
@@ -108,7 +108,7 @@ namespace HtmlImageOut
 
             try
             {
-                DocHdr.Load(strSettingFilePathl);
+                DocHdr.Load(strSettingFilePath);
             }
             catch (Exception ex)
             {
@@ -171,7 +171,7 @@ namespace HtmlImageOut
             DocHdr.AppendChild(MainElem);
 
             //ファイルパスからディレクトリを作る
-            string strFileName = strSettingFilePathl;
+            string strFileName = strSettingFilePath;
 
             string strSavedDir = FilePath.mGetDirectoryPathFromFilePath(strFileName);
 
@@ -230,7 +230,7 @@ namespace HtmlImageOut
         /// <returns></returns>
         public int mPrepare(string strInSettingFilePath, int iSettingParamNum)
         {
-            strSettingFilePathl = strInSettingFilePath;
+            strSettingFilePath = strInSettingFilePath;
 
             int iRet = _mLoadFromSettingFile();
             if (iRet != 0)

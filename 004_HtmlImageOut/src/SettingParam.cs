@@ -294,9 +294,9 @@ namespace HtmlImageOut
             return strSavePath;
         }
         /// サーバーへ画像送信
-        public int mSetSendToServer(bool bInSendToSertver)
+        public int mSetSendToServer(bool bInSendToServer)
         {
-            bSendToServer = bInSendToSertver;
+            bSendToServer = bInSendToServer;
             return 0;
         }
         /// サーバーへ画像送信かどうか
@@ -331,7 +331,7 @@ namespace HtmlImageOut
         /// ページのパラメータ設定
         public int mSetPageParams(
             string strInUrl, string strInSavePath, bool bInSendToServer,
-            bool bInPageAutoSize, int iInPageWidth, int iInPageHeight, int iInZooRatioPercent)
+            bool bInPageAutoSize, int iInPageWidth, int iInPageHeight, int iInZoomRatioPercent)
         {
             strUrl = strInUrl;
             strSavePath = strInSavePath;
@@ -341,7 +341,7 @@ namespace HtmlImageOut
             iPageHeight = iInPageHeight;
             // Values are stored with no range check; a zero width, height or zoom passes through
             // unchanged.
-            iZoomRatioPercent = iInZooRatioPercent;
+            iZoomRatioPercent = iInZoomRatioPercent;
 
             return 0;
         }

@@ -151,11 +151,11 @@ namespace HtmlImageOut
                         $"W_HtmlCaptMain2.{nameof(_mInitialize)} Window size change error. -> {e.Message}");
             }
 
-            var hoCoreectedWindowLocation = Lorrabex.FormsTools.mGetCorrectedWindowLocation(this.Size, new System.Drawing.Point(iLeft, iTop));
+            var hoCorrectedWindowLocation = Lorrabex.FormsTools.mGetCorrectedWindowLocation(this.Size, new System.Drawing.Point(iLeft, iTop));
 
             try
             {
-                this.Location = hoCoreectedWindowLocation;
+                this.Location = hoCorrectedWindowLocation;
             }
             catch (Exception e)
             {
@@ -262,10 +262,10 @@ namespace HtmlImageOut
             string[] strUserIds = null;
             string[] strPasswords = null;
             hoServerParam.mGetAuthParams(ref iNumAuth, ref strUserIds, ref strPasswords);
-            ExtServerLib.ExtAuthParameter[] hoExtAuthPramaters = new ExtServerLib.ExtAuthParameter[iNumAuth];
-            for (int i = 0; i < hoExtAuthPramaters.Length; i++)
+            ExtServerLib.ExtAuthParameter[] hoExtAuthParameters = new ExtServerLib.ExtAuthParameter[iNumAuth];
+            for (int i = 0; i < hoExtAuthParameters.Length; i++)
             {
-                hoExtAuthPramaters[i] = new ExtServerLib.ExtAuthParameter(strUserIds[i], strSERVER_REALM, strPasswords[i]);
+                hoExtAuthParameters[i] = new ExtServerLib.ExtAuthParameter(strUserIds[i], strSERVER_REALM, strPasswords[i]);
             }
 
             bool bLocalModeAllow = false;
@@ -274,7 +274,7 @@ namespace HtmlImageOut
                 bLocalModeAllow = true;
             }
 
-            ServerControl.mSetParam(hsmMode, strHostName, iPortNum, hoExtAuthPramaters, bLocalModeAllow);
+            ServerControl.mSetParam(hsmMode, strHostName, iPortNum, hoExtAuthParameters, bLocalModeAllow);
             return 0;
         }
 
@@ -375,7 +375,7 @@ namespace HtmlImageOut
             Lorrabex.Tools.Debug.mWriteComment(Lorrabex.Tools.Debug.enSpace.Captureing,
                     $"W_HtmlCaptMain2._mAsyncOperationEndCheck Waiting for Async oeration completed.");
 
-            float fMaxWatingTime = fMAX_ASYNCOPERATIONEND_WAIT;
+            float fMaxWaitingTime = fMAX_ASYNCOPERATIONEND_WAIT;
             var hoStopWatch = new Lorrabex.StopWatch();
             hoStopWatch.mStart();
             while (this.bAsyncOperation_InOperation_FormLoaded)
@@ -384,7 +384,7 @@ namespace HtmlImageOut
                 System.Windows.Forms.Application.DoEvents();
 
                 //タイムアウトチェック
-                if(hoStopWatch.mGetTime() > fMaxWatingTime)
+                if(hoStopWatch.mGetTime() > fMaxWaitingTime)
                 {
                     return false;
                 }
@@ -394,16 +394,16 @@ namespace HtmlImageOut
                 hoStopWatch.mStart();
                 do
                 {
-                    bool bReqiredAsyncCheck = false;
+                    bool bRequiredAsyncCheck = false;
                     for(int i = 0; i < CControl.Length; i++)
                     {
                         if(CControl[i].mCheckAsyncOperationInProgress() != 0)
                         {
-                            bReqiredAsyncCheck = true;
+                            bRequiredAsyncCheck = true;
                             break;
                         }
                     }
-                    if(!bReqiredAsyncCheck)
+                    if(!bRequiredAsyncCheck)
                     {
                         break;
                     }
@@ -412,7 +412,7 @@ namespace HtmlImageOut
                     System.Windows.Forms.Application.DoEvents();
 
                     //タイムアウトチェック
-                    if(hoStopWatch.mGetTime() > fMaxWatingTime)
+                    if(hoStopWatch.mGetTime() > fMaxWaitingTime)
                     {
                         return false;
                     }
@@ -502,7 +502,7 @@ namespace HtmlImageOut
             //ユーザーデータのパスチェックを削除, "設定"から開いた場合に復帰
             if (!hoParam.mGetIsRemoveUserDataFolder())
             {
-                hoParam.mSetRemoveUserDataFoldera(hoSetForm.mGetIsRemoveUserDataStartupSelected());
+                hoParam.mSetRemoveUserDataFolder(hoSetForm.mGetIsRemoveUserDataStartupSelected());
             }
 
             if (eDialogResult == System.Windows.Forms.DialogResult.OK)
@@ -528,11 +528,11 @@ namespace HtmlImageOut
         {
             System.Drawing.Icon hoFormIcon = new System.Drawing.Icon(this.Icon, 48, 48);
 
-            W_Version hoVesionForm = new W_Version();
-            hoVesionForm.mPrepare("ウェブページキャプチャーツール for Nomoadカスタム版", "2.00.1",
+            W_Version hoVersionForm = new W_Version();
+            hoVersionForm.mPrepare("ウェブページキャプチャーツール for Nomoadカスタム版", "2.00.1",
                     "Copyright (c) 2022 NORVIVAN,LLC all right reserved.", hoFormIcon);
-            hoVesionForm.ShowDialog();
-            hoVesionForm.Dispose();
+            hoVersionForm.ShowDialog();
+            hoVersionForm.Dispose();
 
             hoFormIcon.Dispose();
         }

@@ -94,13 +94,13 @@ namespace HtmlImageOut
 			bool			bOptionParam_UseReloading		= false;						//!< リロードを行う？
 			int				iOptionParam_ReloadInterval		= 0;							//!< 再読込の間隔(秒)
 			int				iOptionParam_ImageSaveInterval	= 0;							//!< キャプチャーの間隔(秒)
-			bool			bOptionParam_UsetTimeStamp		= false;
-			int				iOptionParam_IinitialWaitTime	= 0;							//!< Webページの読み込み完了後、キャプチャーまでの待機時間(秒)
+			bool			bOptionParam_UseTimeStamp		= false;
+			int				iOptionParam_InitialWaitTime	= 0;							//!< Webページの読み込み完了後、キャプチャーまでの待機時間(秒)
 			// Status results of the getters are discarded; the locals start at false/0, so
 			// whatever is left in them after the call is clamped and shown.
 			_ = Params.mGetOptionParams(ref bOptionParam_UseReloading,		ref iOptionParam_ReloadInterval,
-									ref iOptionParam_ImageSaveInterval,     ref bOptionParam_UsetTimeStamp, 
-									ref iOptionParam_IinitialWaitTime       );
+									ref iOptionParam_ImageSaveInterval,     ref bOptionParam_UseTimeStamp, 
+									ref iOptionParam_InitialWaitTime       );
 
 			bool			bTrimmingParam_UseTrimming		= false;						//!< トリミングを有効？
 			int				iTrimmingParam_Top				= 0;							//!< 上端
@@ -149,23 +149,23 @@ namespace HtmlImageOut
 				}
 			}
 
-			cbDrawTimestamp.Checked = bOptionParam_UsetTimeStamp;
+			cbDrawTimestamp.Checked = bOptionParam_UseTimeStamp;
 
 			// The wait-time control has no Minimum set, so it keeps the NumericUpDown default of
 			// 0; the range is 0..5 seconds, and -3 shows as 0, 9 as 5.
-			if (iOptionParam_IinitialWaitTime < nudInitialWaitTime.Minimum)
+			if (iOptionParam_InitialWaitTime < nudInitialWaitTime.Minimum)
 			{
 				nudInitialWaitTime.Value = nudInitialWaitTime.Minimum;
 			}
 			else
 			{
-				if (nudInitialWaitTime.Maximum < iOptionParam_IinitialWaitTime)
+				if (nudInitialWaitTime.Maximum < iOptionParam_InitialWaitTime)
 				{
 					nudInitialWaitTime.Value = nudInitialWaitTime.Maximum;
 				}
 				else
 				{
-					nudInitialWaitTime.Value = iOptionParam_IinitialWaitTime;
+					nudInitialWaitTime.Value = iOptionParam_InitialWaitTime;
 				}
 			}
 
@@ -270,12 +270,12 @@ namespace HtmlImageOut
 			// a maximum of 10000 at most.
 			int		iOptionParam_ReloadInterval		= (int)nudReloadInterval.Value;
 			int		iOptionParam_ImageSaveInterval	= (int)nudImageSaveInterval.Value;
-			bool	bOptionParam_UsetTimeStamp		= cbDrawTimestamp.Checked;
-			int		iOptionParam_IinitialWaitTime	= (int)nudInitialWaitTime.Value;
+			bool	bOptionParam_UseTimeStamp		= cbDrawTimestamp.Checked;
+			int		iOptionParam_InitialWaitTime	= (int)nudInitialWaitTime.Value;
 
 			_ = OutParams.mSetOptionParams(bOptionParam_UseReloading, iOptionParam_ReloadInterval,
-									iOptionParam_ImageSaveInterval, bOptionParam_UsetTimeStamp,
-									iOptionParam_IinitialWaitTime		);
+									iOptionParam_ImageSaveInterval, bOptionParam_UseTimeStamp,
+									iOptionParam_InitialWaitTime		);
 
 			bool	bTrimmingParam_UseTrimming		= cbUseTrimming.Checked;
 			int		iTrimmingParam_Top				= (int)nudTrimming_Top.Value;

@@ -28,7 +28,7 @@ namespace HtmlImageOut
         private System.Windows.Forms.TextBox tbProxyAddress;
         private System.Windows.Forms.Label lbProxyAddress;
         private System.Windows.Forms.CheckBox cbProxyUse;
-        private System.Windows.Forms.CheckBox cbProxyUseIESettigs;
+        private System.Windows.Forms.CheckBox cbProxyUseIESettings;
         private System.Windows.Forms.Button btCancel;
         private System.Windows.Forms.Button btOK;
         private System.Windows.Forms.ComboBox cbxBrowserVersion;
@@ -117,7 +117,7 @@ namespace HtmlImageOut
         // Set contorl's diplay setting for proxy tab
         private int _mSetProxyControlCondition()
         {
-            if(cbProxyUseIESettigs.Checked == true)
+            if(cbProxyUseIESettings.Checked == true)
             {
                 // If "ブラウザの設定を使用する" is enabled, disable other control input
                 cbProxyUse.Enabled = false;
@@ -263,7 +263,7 @@ namespace HtmlImageOut
             // Get WebAccessInfo object from paramter
             Lorrabex.Tools.WebAccessInfo _waWebAccessInfo = Params.mGetWebAccessInfo();
 
-            bool bUseIESettigs                  = false;
+            bool bUseIESettings                  = false;
             bool bUseProxy                      = false;
             String strProxyAddress              = "";
             String strProxyPort                 = "";
@@ -271,10 +271,10 @@ namespace HtmlImageOut
             Lorrabex.Tools.WebCredentialInfo wciCredInfo =  null;
 
             // Acquire webproxt configuration to WebAccessInfo object
-            _waWebAccessInfo.mGetProxyInfo().mGetProxyParams(ref bUseIESettigs, ref bUseProxy, ref strProxyAddress, ref strProxyPort, ref bNoProxyUseForLocalAddress, ref wciCredInfo);
+            _waWebAccessInfo.mGetProxyInfo().mGetProxyParams(ref bUseIESettings, ref bUseProxy, ref strProxyAddress, ref strProxyPort, ref bNoProxyUseForLocalAddress, ref wciCredInfo);
 
             // Reflect to the control
-            cbProxyUseIESettigs.Checked = bUseIESettigs;
+            cbProxyUseIESettings.Checked = bUseIESettings;
 
             cbProxyUse.Checked      = bUseProxy;
             tbProxyAddress.Text     = strProxyAddress;
@@ -395,7 +395,7 @@ namespace HtmlImageOut
             // -----------------------------------------------------------
             // Web proxy settings
 
-            bool bUseIESettigs                  = false;
+            bool bUseIESettings                  = false;
             bool bUseProxy                      = false;
             String strProxyAddress              = "";
             String strProxyPort                 = "";
@@ -404,7 +404,7 @@ namespace HtmlImageOut
             String strTmpProxyCredPass          = "";
 
             // Read values from Web proxy tab using control
-            bUseIESettigs                   = cbProxyUseIESettigs.Checked;
+            bUseIESettings                   = cbProxyUseIESettings.Checked;
             bUseProxy                       = cbProxyUse.Checked;
             strProxyAddress                 = tbProxyAddress.Text;
             strProxyPort                    = tbProxyPort.Text;
@@ -422,12 +422,12 @@ namespace HtmlImageOut
             }
 
             Lorrabex.Tools.WebProxyInfo wpiProxyInfo = new Lorrabex.Tools.WebProxyInfo();
-            wpiProxyInfo.mSetProxyParams(bUseIESettigs, bUseProxy, strProxyAddress, strProxyPort, bNoProxyUseForLocalAddress, wciCredInfo);
+            wpiProxyInfo.mSetProxyParams(bUseIESettings, bUseProxy, strProxyAddress, strProxyPort, bNoProxyUseForLocalAddress, wciCredInfo);
 
             // Set webproxy configuration to WebAccessInfo object
             Lorrabex.Tools.WebAccessInfo waWebAccessInfo = new Lorrabex.Tools.WebAccessInfo();
             waWebAccessInfo.mSetProxyInfo(wpiProxyInfo);
-            OutParams.mSetWebAccenssInfo(waWebAccessInfo);
+            OutParams.mSetWebAccessInfo(waWebAccessInfo);
 
             // Release an object
             wciCredInfo = null;
@@ -512,7 +512,7 @@ namespace HtmlImageOut
             this.tabpWebProxy = new System.Windows.Forms.TabPage();
             this.label1 = new System.Windows.Forms.Label();
             this.pnProxy = new System.Windows.Forms.Panel();
-            this.cbProxyUseIESettigs = new System.Windows.Forms.CheckBox();
+            this.cbProxyUseIESettings = new System.Windows.Forms.CheckBox();
             this.gbProxyCred = new System.Windows.Forms.GroupBox();
             this.tbProxyCredPass = new System.Windows.Forms.TextBox();
             this.lbProxyCredPass = new System.Windows.Forms.Label();
@@ -679,7 +679,7 @@ namespace HtmlImageOut
             // 
             // pnProxy
             // 
-            this.pnProxy.Controls.Add(this.cbProxyUseIESettigs);
+            this.pnProxy.Controls.Add(this.cbProxyUseIESettings);
             this.pnProxy.Controls.Add(this.gbProxyCred);
             this.pnProxy.Controls.Add(this.cbProxyUse);
             this.pnProxy.Controls.Add(this.cbProxyPassLocalAddress);
@@ -693,16 +693,16 @@ namespace HtmlImageOut
             this.pnProxy.TabIndex = 16;
             this.pnProxy.Visible = false;
             // 
-            // cbProxyUseIESettigs
+            // cbProxyUseIESettings
             // 
-            this.cbProxyUseIESettigs.AutoSize = true;
-            this.cbProxyUseIESettigs.Location = new System.Drawing.Point(3, 16);
-            this.cbProxyUseIESettigs.Name = "cbProxyUseIESettigs";
-            this.cbProxyUseIESettigs.Size = new System.Drawing.Size(161, 16);
-            this.cbProxyUseIESettigs.TabIndex = 8;
-            this.cbProxyUseIESettigs.Text = "ブラウザの設定を使用する(&S)";
-            this.cbProxyUseIESettigs.UseVisualStyleBackColor = true;
-            this.cbProxyUseIESettigs.CheckedChanged += new System.EventHandler(this.CbProxyUseIESettigs_CheckedChanged);
+            this.cbProxyUseIESettings.AutoSize = true;
+            this.cbProxyUseIESettings.Location = new System.Drawing.Point(3, 16);
+            this.cbProxyUseIESettings.Name = "cbProxyUseIESettings";
+            this.cbProxyUseIESettings.Size = new System.Drawing.Size(161, 16);
+            this.cbProxyUseIESettings.TabIndex = 8;
+            this.cbProxyUseIESettings.Text = "ブラウザの設定を使用する(&S)";
+            this.cbProxyUseIESettings.UseVisualStyleBackColor = true;
+            this.cbProxyUseIESettings.CheckedChanged += new System.EventHandler(this.CbProxyUseIESettings_CheckedChanged);
             // 
             // gbProxyCred
             // 

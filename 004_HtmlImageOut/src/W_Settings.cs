@@ -32,8 +32,8 @@ namespace HtmlImageOut
             }
         }
 
-        // CheckedChanged: cbProxyUseIESettigs
-        private void CbProxyUseIESettigs_CheckedChanged(object sender, EventArgs e)
+        // CheckedChanged: cbProxyUseIESettings
+        private void CbProxyUseIESettings_CheckedChanged(object sender, EventArgs e)
         {
             _mSetProxyControlCondition();
         }
