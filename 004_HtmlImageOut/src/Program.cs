@@ -48,7 +48,7 @@ namespace HtmlImageOut
             String strSettingsPath =  strGetLocalApplicationData() + "\\" + strSETTING_FILE_PATH;
             // Return code 1 means the file could not be created, and 4 means an unsupported file
             // was replaced with a new one. Other codes continue without a message.
-            int iRet = sr_SettingMan.mPrepare(strSettingsPath, 5);
+            int iRet = sr_SettingMan.mPrepare(strSettingsPath, VersionInfo.iCaptureNum);
             if (iRet == 1)
             {
                 MessageBox.Show("設定ファイルの作成に失敗しました。", "エラー");

@@ -85,7 +85,7 @@ namespace HtmlImageOut
                 ref hoFileDataConnectionPool);
 
             //各キャプチャー制御の作成と初期化
-            CControl = new CaptureWindowsControl2[5];
+            CControl = new CaptureWindowsControl2[VersionInfo.iCaptureNum];
             CControl[0] = new CaptureWindowsControl2(
                     tabCapt1, this, components,
                     strWebView2UserDataFolder,
