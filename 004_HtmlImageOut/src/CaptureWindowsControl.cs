@@ -491,8 +491,8 @@ namespace HtmlImageOut
 
             // Adding 0.5 before the int cast rounds to the nearest pixel for non-negative inputs.
             // A negative input truncates toward zero instead.
-            return new System.Drawing.Point((int)((float)iX * fAutoScaleDimensionWidth + 0.5F),
-                                        (int)((float)iY * fAutoScaleDimensionHeight + 0.5F));
+            return new System.Drawing.Point((int)(iX * fAutoScaleDimensionWidth + 0.5F),
+                                        (int)(iY * fAutoScaleDimensionHeight + 0.5F));
         }
 
         private System.Drawing.Size _mScaledSize(int iWidth, int iHeight)
@@ -503,8 +503,8 @@ namespace HtmlImageOut
             float fAutoScaleDimensionWidth = ParentForm.AutoScaleDimensions.Width / sizefClient.Width;
             float fAutoScaleDimensionHeight = ParentForm.AutoScaleDimensions.Height / sizefClient.Height;
 
-            return new System.Drawing.Size((int)((float)iWidth * fAutoScaleDimensionWidth + 0.5F),
-                                        (int)((float)iHeight * fAutoScaleDimensionHeight + 0.5F));
+            return new System.Drawing.Size((int)(iWidth * fAutoScaleDimensionWidth + 0.5F),
+                                        (int)(iHeight * fAutoScaleDimensionHeight + 0.5F));
         }
 
         private WebBrowserCustom Browser;

@@ -149,8 +149,8 @@ namespace HtmlImageOut
 			float fScaleRateY = ParentForm.AutoScaleDimensions.Height / szfBase.Height;
 
 			return new Point(
-				(int)(((float)iX * fScaleRateX) + 0.5f),
-				(int)(((float)iY * fScaleRateY) + 0.5f)
+				(int)(iX * fScaleRateX + 0.5f),
+				(int)(iY * fScaleRateY + 0.5f)
 			);
 		}
 		private Size _mScaledSize(int iWidth, int iHeight)
@@ -160,8 +160,8 @@ namespace HtmlImageOut
 			float fScaleRateY = ParentForm.AutoScaleDimensions.Height / szfBase.Height;
 
 			return new Size(
-				(int)(((float)iWidth * fScaleRateX) + 0.5f),
-				(int)(((float)iHeight * fScaleRateY) + 0.5f)
+				(int)(iWidth * fScaleRateX + 0.5f),
+				(int)(iHeight * fScaleRateY + 0.5f)
 			);
 		}
 
