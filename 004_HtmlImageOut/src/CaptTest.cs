@@ -135,7 +135,7 @@ namespace HtmlImageOut
 				this.SMan.mControlLoop();
 
 				//Refresh preview.
-				if (this.SMan.mGetIsNewPreviewImagePrepared()) { this.pictureBox1.Refresh(); }
+				if (this.SMan.mGetIsNewPreviewImagePrepared()) { this.pbxPreview.Refresh(); }
 
 			}
 
@@ -201,17 +201,17 @@ namespace HtmlImageOut
 
 
 		/**
-		<summary>Paint function of pictureBox1.</summary>
+		<summary>Paint function of pbxPreview.</summary>
 		<param name="sender">Sender.</param>
 		<param name="e">Event paramater.</param>
 		*/
-		private void pictureBox1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+		private void PbxPreview_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
 			if (this.SMan != null)
 			{
 				// The preview is scaled to the picture box's current client size each time it is
 				// painted.
-				this.SMan.mDrawPreviewImage(e.Graphics, new Rectangle(0, 0, this.pictureBox1.Width, this.pictureBox1.Height));
+				this.SMan.mDrawPreviewImage(e.Graphics, new Rectangle(0, 0, this.pbxPreview.Width, this.pbxPreview.Height));
 			}
 		}
 
@@ -253,8 +253,8 @@ namespace HtmlImageOut
 			this.btGo = new System.Windows.Forms.Button();
 			this.lbCurrentUrl = new System.Windows.Forms.Label();
 			this.lbBrowserStatus = new System.Windows.Forms.Label();
-			this.pictureBox1 = new System.Windows.Forms.PictureBox();
-			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+			this.pbxPreview = new System.Windows.Forms.PictureBox();
+			((System.ComponentModel.ISupportInitialize)(this.pbxPreview)).BeginInit();
 			this.SuspendLayout();
 			// 
 			// tbUrl
@@ -294,28 +294,28 @@ namespace HtmlImageOut
 			this.lbBrowserStatus.Text = "ブラウザーステータス: ";
 			this.lbBrowserStatus.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			// 
-			// pictureBox1
+			// pbxPreview
 			// 
-			this.pictureBox1.Location = new System.Drawing.Point(15, 84);
-			this.pictureBox1.Name = "pictureBox1";
-			this.pictureBox1.Size = new System.Drawing.Size(882, 438);
-			this.pictureBox1.TabIndex = 9;
-			this.pictureBox1.TabStop = false;
-			this.pictureBox1.Paint += new System.Windows.Forms.PaintEventHandler(this.pictureBox1_Paint);
+			this.pbxPreview.Location = new System.Drawing.Point(15, 84);
+			this.pbxPreview.Name = "pbxPreview";
+			this.pbxPreview.Size = new System.Drawing.Size(882, 438);
+			this.pbxPreview.TabIndex = 9;
+			this.pbxPreview.TabStop = false;
+			this.pbxPreview.Paint += new System.Windows.Forms.PaintEventHandler(this.PbxPreview_Paint);
 			// 
 			// CaptTest
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 			this.ClientSize = new System.Drawing.Size(1008, 561);
-			this.Controls.Add(this.pictureBox1);
+			this.Controls.Add(this.pbxPreview);
 			this.Controls.Add(this.lbCurrentUrl);
 			this.Controls.Add(this.lbBrowserStatus);
 			this.Controls.Add(this.btGo);
 			this.Controls.Add(this.tbUrl);
 			this.Name = "CaptTest";
 			this.Text = "CaptTest";
-			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.pbxPreview)).EndInit();
 			this.ResumeLayout(false);
 			this.PerformLayout();
 
@@ -349,8 +349,8 @@ namespace HtmlImageOut
 		/// <summary>lbBrowserStatus</summary>
 		private System.Windows.Forms.Label lbBrowserStatus;
 
-		/// <summary>pictureBox1</summary>
-		private System.Windows.Forms.PictureBox pictureBox1;
+		/// <summary>pbxPreview</summary>
+		private System.Windows.Forms.PictureBox pbxPreview;
 
 		#endregion
 

@@ -115,29 +115,29 @@ namespace HtmlImageOut
                 strDetExtension = "";
             }
 
-            SaveFileDialog saveFileDialog1 = new SaveFileDialog();
+            SaveFileDialog sfd = new SaveFileDialog();
 
-            saveFileDialog1.Filter = "Nomoadリアルタイム画像ファイル( *.nadri )|*.nadri|" +
+            sfd.Filter = "Nomoadリアルタイム画像ファイル( *.nadri )|*.nadri|" +
                                      "全てのファイル( *.* )|*.*";
 
             if( strDetExtension == ".nadri" ){
-                saveFileDialog1.FilterIndex = 1;
+                sfd.FilterIndex = 1;
             }else{
-                saveFileDialog1.FilterIndex = 2;
+                sfd.FilterIndex = 2;
             }
 
-            saveFileDialog1.FileName = strCurFileName;
-            saveFileDialog1.InitialDirectory = strCurDirPath;
+            sfd.FileName = strCurFileName;
+            sfd.InitialDirectory = strCurDirPath;
 
-            if( saveFileDialog1.ShowDialog() == DialogResult.OK ){
-                String strSelPath = saveFileDialog1.FileName;
+            if( sfd.ShowDialog() == DialogResult.OK ){
+                String strSelPath = sfd.FileName;
                 // An empty selection leaves the previously shown path in place.
                 if( strSelPath != "" ){
                     lbSavingFilePath.Text = strSelPath;
                 }
             }
 
-            saveFileDialog1.Dispose();
+            sfd.Dispose();
         }
 
         private void btClearSavingFilePath_Click(object sender, EventArgs e)
