@@ -182,7 +182,7 @@ namespace Lorrabex.WebCapt
         // New bitmap readly flag
         private bool bNewBitmapPrepared = false;
 
-        // executePageSet ReExecure required flag
+        // executePageSet re-execute required flag
         private bool bRequireExecutePageSet = false;
 
         // Navigate error detected flag
@@ -1104,7 +1104,7 @@ namespace Lorrabex.WebCapt
                 return 0;
             }
 
-            // Execure page set is requested ?
+            // Execute page set is requested ?
             if (this.bRequireExecutePageSet)
             {
                 // Log

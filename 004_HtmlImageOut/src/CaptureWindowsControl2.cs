@@ -861,7 +861,7 @@ namespace HtmlImageOut
 			bool bTSIsUseTrimming = false;
 			int iTSTrimming_PosX = 0, iTSTrimming_PosY = 0;
 			int iTSTrimming_SizeWidth = 0, iTSTrimming_SizeHeight = 0;
-			xSParam.mGetTrimingParams(ref bTSIsUseTrimming
+			xSParam.mGetTrimmingParams(ref bTSIsUseTrimming
 				, ref iTSTrimming_PosX, ref iTSTrimming_PosY
 				, ref iTSTrimming_SizeWidth, ref iTSTrimming_SizeHeight);
 

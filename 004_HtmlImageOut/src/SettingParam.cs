@@ -407,7 +407,7 @@ namespace HtmlImageOut
         }
 
         /// トリミング設定取得
-        public int mGetTrimingParams(ref bool bOutUseTrimming, ref int iOutTrim_Top, ref int iOutTrim_Bottom, ref int iOutTrim_Left, ref int iOutTrim_Right)
+        public int mGetTrimmingParams(ref bool bOutUseTrimming, ref int iOutTrim_Top, ref int iOutTrim_Bottom, ref int iOutTrim_Left, ref int iOutTrim_Right)
         {
             bOutUseTrimming = bUseTrimming;
             iOutTrim_Top = iTrim_Top;

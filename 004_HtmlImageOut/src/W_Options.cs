@@ -107,7 +107,7 @@ namespace HtmlImageOut
 			int				iTrimmingParam_Bottom			= 0;							//!< 下端
 			int				iTrimmingParam_Left				= 0;							//!< 左端
 			int				iTrimmingParam_Right				= 0;							//!< 右端
-			_ = Params.mGetTrimingParams(ref bTrimmingParam_UseTrimming, ref iTrimmingParam_Top,
+			_ = Params.mGetTrimmingParams(ref bTrimmingParam_UseTrimming, ref iTrimmingParam_Top,
 									ref iTrimmingParam_Bottom,	ref iTrimmingParam_Left, ref iTrimmingParam_Right);
 
 			//表示更新
