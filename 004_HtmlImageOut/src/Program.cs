@@ -24,12 +24,12 @@ namespace HtmlImageOut
             Application.SetCompatibleTextRenderingDefault(false);
 
             //'-- 多重起動チェック
-            System.Threading.Mutex mt = new System.Threading.Mutex(false, "HtmlImageOut");
+            System.Threading.Mutex mt = new System.Threading.Mutex(false, VersionInfo.strMutexName);
             // A zero timeout only tests the named mutex. If another instance already owns it, this
             // one exits at once.
             if (mt.WaitOne(0, false) == false)
             {
-                MessageBox.Show("ウェブページキャプチャーツール for Nomoadカスタム版 はすでに起動しています。", "ウェブページキャプチャーツール for Nomoadカスタム版");
+                MessageBox.Show(VersionInfo.strProductName + " はすでに起動しています。", VersionInfo.strProductName);
                 return;
             }
 

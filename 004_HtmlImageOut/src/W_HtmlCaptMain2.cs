@@ -329,7 +329,7 @@ namespace HtmlImageOut
         #region イベントハンドラー
         private async void W_HtmlCaptMain2_Load(object sender, EventArgs e)
         {
-            this.Text = "ウェブページキャプチャーツール for Nomoadカスタム版";
+            this.Text = VersionInfo.strProductName;
 
             _mSetupNewServer();
 
@@ -529,8 +529,8 @@ namespace HtmlImageOut
             System.Drawing.Icon hoFormIcon = new System.Drawing.Icon(this.Icon, 48, 48);
 
             W_Version hoVersionForm = new W_Version();
-            hoVersionForm.mPrepare("ウェブページキャプチャーツール for Nomoadカスタム版", "2.00.1",
-                    "Copyright (c) 2022 NORVIVAN,LLC all right reserved.", hoFormIcon);
+            hoVersionForm.mPrepare(VersionInfo.strProductName, VersionInfo.strProductVersion,
+                    VersionInfo.strCopyRight, hoFormIcon);
             hoVersionForm.ShowDialog();
             hoVersionForm.Dispose();
 
