@@ -852,18 +852,18 @@ namespace HtmlImageOut
 			bool bTSPIsPageReload = false;
 			int iTSPReloadInterval = 0, iTSPImageSaveInterval = 0;
 			bool bTSUseTimestamp = false;
-			int iTSGoToTop1stTime = 0;
+			int iTSInitialWaitingTime = 0;
 			xSParam.mGetOptionParams(ref bTSPIsPageReload
 				, ref iTSPReloadInterval, ref iTSPImageSaveInterval
 				, ref bTSUseTimestamp
-				, ref iTSGoToTop1stTime);
+				, ref iTSInitialWaitingTime);
 
 			bool bTSIsUseTrimming = false;
-			int iTSTrimming_PosX = 0, iTSTrimming_PosY = 0;
-			int iTSTrimming_SizeWidth = 0, iTSTrimming_SizeHeight = 0;
+			int iTSTrimming_Top = 0, iTSTrimming_Bottom = 0;
+			int iTSTrimming_Left = 0, iTSTrimming_Right = 0;
 			xSParam.mGetTrimmingParams(ref bTSIsUseTrimming
-				, ref iTSTrimming_PosX, ref iTSTrimming_PosY
-				, ref iTSTrimming_SizeWidth, ref iTSTrimming_SizeHeight);
+				, ref iTSTrimming_Top, ref iTSTrimming_Bottom
+				, ref iTSTrimming_Left, ref iTSTrimming_Right);
 
 			bool bTSCreateMD5HashFile = xCSParam.mGetCreateMD5HashFile();
 
@@ -916,7 +916,7 @@ namespace HtmlImageOut
 			{
 				CaptParams.iPageReloadInterval = iTSPReloadInterval * CaptureWindowsControl2.iIMAGE_CAPTURE_INTERVAL;
 			}
-			CaptParams.iInitialWaitingTime = iTSGoToTop1stTime * CaptureWindowsControl2.iIMAGE_CAPTURE_INTERVAL;
+			CaptParams.iInitialWaitingTime = iTSInitialWaitingTime * CaptureWindowsControl2.iIMAGE_CAPTURE_INTERVAL;
 			CaptParams.iImageCaptureInterval = CaptureWindowsControl2.iIMAGE_CAPTURE_INTERVAL;
 
 
@@ -930,8 +930,8 @@ namespace HtmlImageOut
 			{
 				// tpOutTrimmingParams is an object owned by the caller and changed in place. With
 				// trimming off it is reset, so no earlier trim remains.
-				tpOutTrimmingParams.mSetTrimParam(iTSTrimming_PosX, iTSTrimming_PosY
-					, iTSTrimming_SizeWidth, iTSTrimming_SizeHeight);
+				tpOutTrimmingParams.mSetTrimParam(iTSTrimming_Top, iTSTrimming_Bottom
+					, iTSTrimming_Left, iTSTrimming_Right);
 			}
 			else
 			{
@@ -981,11 +981,11 @@ namespace HtmlImageOut
 			bool bTSIsPageReload = false;
 			int iTSReloadInterval = 0, iTSImageSaveInterval = 0;
 			bool bTSUseTimestamp = false;
-			int iTSGoToTop1stTime = 0;
+			int iTSInitialWaitingTime = 0;
 			xSParam.mGetOptionParams(ref bTSIsPageReload
 				, ref iTSReloadInterval, ref iTSImageSaveInterval
 				, ref bTSUseTimestamp
-				, ref iTSGoToTop1stTime);
+				, ref iTSInitialWaitingTime);
 
 			bool bTSIsUseTrimming = xSParam.mGetIsUseTrimming();
 
